@@ -1,0 +1,28 @@
+using System.Windows.Forms;
+using System.Drawing;
+using MiveRel.Controls;
+
+namespace MiveRel.Client.Controls
+{
+    class QuavevoPanelHeader : DevExpress.XtraEditors.PanelControl
+    {
+        protected override void OnPaintBackground(PaintEventArgs e)
+        {
+            if (!SkinHelper.IsUseQuavevoStyle)
+            {
+                base.OnPaintBackground(e);
+            }
+        }
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            if (SkinHelper.IsUseQuavevoStyle)
+            {
+                Image bgImage = Properties.Resources.bj_bar;
+                SkinHelper.DrawBackGround(e.Graphics, bgImage, base.Bounds,
+                    0, 0, bgImage.Width, bgImage.Height);
+            }
+            else
+                base.OnPaint(e);
+        }
+    }
+}
