@@ -15,7 +15,7 @@ namespace MiveRel.Client.Controls
         ListBoxCtrl listBox = new ListBoxCtrl();
         public SearchBox()
         {
-            this.Border = MiveRel.Controls.FrameBorder.NONE;
+            this.Border = MiveRel.Controls.FrameBorder.None;
             InitializeComponent();
 
             this.ContainerType = SkinBackColorType.Normal_Dark;

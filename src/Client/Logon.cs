@@ -12,12 +12,10 @@ using DevExpress.Skins;
 using DevExpress.UserSkins;
 using Microsoft.Win32;
 using MiveRel.Client;
-using MiveRel.Comm;
 using MiveRel.Controls;
 using MiveRel.Core;
 using MiveRel.Core.Utility;
 using MiveRel.Helper;
-using MiveRel.AnyConfig;
 using MiveRel.Lang;
 using MiveRel.Window;
 using Timer = System.Windows.Forms.Timer;
@@ -156,7 +154,7 @@ namespace MiveRel.Client
 						if (string.IsNullOrEmpty(Logon.outer))
 						{
 							Outer.SSO ssou = new Outer.SSO();
-							MiveRel.Comm.ServiceConfig cf = ssou.GetConfig(ssoAdd);
+							ServiceConfig cf = ssou.GetConfig(ssoAdd);
 							if (cf != null)
 							{
 								System.Diagnostics.Process.Start(cf.HaiOuII);

@@ -18,10 +18,6 @@ using MiveRel.Lang;
 using MiveRel.Controls;
 using MiveRel.Window;
 using MiveRel.Sys;
-using MiveRel.Sys.Files;
-using MiveRel.Sys.Plugins.ReportEngine;
-using MiveRel.Server.Common.AutoUpdate.Bll;
-using MiveRel.Server.Common.AutoUpdate.Model;
 using MiveRel.Helper;
 
 using MiveRel.Client.Controls;

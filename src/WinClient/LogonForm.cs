@@ -1,14 +1,11 @@
 using System.Windows.Forms;
 using MiveRel.Lang;
 using System.Reflection;
-using MiveRel.Skin;
 using MiveRel.Controls;
 using MiveRel.Window;
 using MiveRel.Core;
 using System.IO;
 using System.Drawing;
-using MiveRel.Window.Interface;
-using MiveRel.Controls.Edit;
 using System.Management;
 using MiveRel.Sys;
 using MiveRel.Client.Properties;

@@ -8,10 +8,6 @@ using MiveRel.Lang;
 using System.Windows.Forms;
 using System.IO;
 using System.Reflection;
-using MiveRel.Controls.Edit;
-using MiveRel.Controls.TabCtl;
-using MiveRel.Controls.Utility;
-using MiveRel.UserControl;
 using System.Linq;
 
 namespace MiveRel

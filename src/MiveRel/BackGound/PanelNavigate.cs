@@ -5,14 +5,9 @@ using MiveRel.Controls;
 using MiveRel.Lang;
 using MiveRel.Window.Dialog;
 using System.Windows.Forms;
-using MiveRel.Window.Interface;
-using MiveRel.Skin;
 using MiveRel.Client.Controls;
 using MiveRel.Window;
 using System.Drawing;
-using MiveRel.Window.Base;
-using MiveRel.Controls.TabCtl;
-using MiveRel.Window.Plugin;
 
 namespace MiveRel.Client.Controls
 {

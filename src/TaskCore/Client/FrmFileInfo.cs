@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using MiveRel.Controls;
-using MiveRel.Sys.Core.Control;
 using System.IO;
 using System.Data;
 using System.IO.Compression;

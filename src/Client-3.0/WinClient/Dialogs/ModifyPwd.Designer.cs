@@ -1,3 +1,4 @@
+using MiveRel.Controls;
 namespace MiveRel.Client
 {
     partial class ModifyPwd

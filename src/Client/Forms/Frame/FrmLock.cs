@@ -7,13 +7,10 @@ using System.Windows.Forms;
 using MiveRel.Core;
 using MiveRel.Window;
 using MiveRel.Controls;
-using MiveRel.Controls.Messages;
 using System.Net.Sockets;
 using MiveRel.Lang;
 using MiveRel.Client.Properties;
 
-using nStore.Data;
-using SyntacticSugar;
 
 namespace MiveRel.Client
 {

@@ -5,11 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using MiveRel.Controls;
 using MiveRel.Core;
-using MiveRel.Core.CDMP;
-using MiveRel.Core.Exceptions;
-using MiveRel.Core.Exporting;
 using MiveRel.Core.Utility;
-using MiveRel.Skin;
 using MiveRel.Window;
 using MiveRel.Lang;
 

@@ -1,18 +1,14 @@
 using System.Windows.Forms;
 using MiveRel.Lang;
-using MiveRel.Skin;
 using MiveRel.Controls;
 using MiveRel.Window;
 using MiveRel.Core;
 using System.Drawing;
-using MiveRel.Window.Interface;
-using MiveRel.Controls.Edit;
 using System.Management;
 using MiveRel.Sys;
 using MiveRel.Client.Properties;
-using MiveRel.Controls.TabCtl;
 
-namespace MiveRel.Client
+namespace MiveRel.Client.Controls
 {
     internal class QuavevoTabHead : StarTabHead
     {

@@ -7,12 +7,11 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Reflection;
 
-using MiveRel.Data;
 using MiveRel.Lang;
-using MiveRel.Serializer;
 using MiveRel.Core;
 using MiveRel.Core.Utility;
 using MiveRel.Sys;
+using MiveRel.Controls;
 
 namespace MiveRel.Client
 {
@@ -101,7 +100,7 @@ namespace MiveRel.Client
                 return;
             }
 
-            MessageHelper.InvokeBizProressEvent(htmContent.Tag as MessageInfo);
+            MessageHelper.InvokeBizProgressEvent(htmContent.Tag as MessageInfo);
 
             MoveNext();
         }
@@ -235,7 +234,7 @@ namespace MiveRel.Client
                 case MessageType.ICQ:
                     SoundPath = CurrentUser.Habit.AwakeICQ;
                     break;
-                case MessageType.Infomation:
+                case MessageType.Information:
                     SoundPath = CurrentUser.Habit.AwakeSystem;
                     break;
                 case MessageType.Mail://邮件类型
@@ -286,7 +285,7 @@ namespace MiveRel.Client
                     return LangMain.MessageTypeDelay;
                 case MessageType.ICQ:
                     return LangMain.MessageTypeIcq + Info.Sender;
-                case MessageType.Infomation:
+                case MessageType.Information:
                     return LangMain.MessageTypeInfo;
                 case MessageType.Mail:
                     return LangMain.MessageTypeMail;

@@ -2,11 +2,9 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using DevExpress.Skins;
-using DevExpress.XtraTreeList;
 using DevExpress.XtraEditors;
 using MiveRel.Window;
 using MiveRel.Controls;
-using MiveRel.Skin;
 using MiveRel.Lang;
 
 namespace MiveRel.Client

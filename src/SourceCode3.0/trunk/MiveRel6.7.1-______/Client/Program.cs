@@ -6,13 +6,6 @@ using System.Diagnostics;
 
 using MiveRel.Controls;
 using MiveRel.Core.Utility;
-using MiveRel.Web;
-using MiveRel.Web.SuggestControl;
-using MiveRel.Enum;
-using MiveRel.DataAccess.Sql;
-using MiveRel.Sys.Helper;
-using MiveRel.Sys.Model;
-using MiveRel.Sys.BLL;
 using MiveRel.Core;
 using MiveRel.Window;
 
