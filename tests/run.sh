@@ -18,7 +18,7 @@ done
 # 测试用的本地设置与缓存都放在临时目录里
 export HOME="$work" ETS_TEST_ADDRESS="127.0.0.1:$port"
 set +e
-xvfb-run -a mono "$nunit" "$root/tests/Client.Tests/bin/Debug/net48/Client.Tests.dll" --result="$work/TestResult.xml" --noheader
+timeout 1500 xvfb-run -a mono "$nunit" "$root/tests/Client.Tests/bin/Debug/net48/Client.Tests.dll" --result="$work/TestResult.xml" --noheader
 rc=$?
 set -e
 python3 - "$work/TestResult.xml" <<'PY'

@@ -53,9 +53,8 @@ INSERT INTO Sys_HomeLink(ImageKey, AddressName, AddressUrl, SortNo) VALUES
 INSERT INTO Sys_Option(Name, Value) VALUES ('DelayTime', '5'), ('SSOAddress', '');
 INSERT INTO Sys_Token(Token, UserId) VALUES ('token-zhangsan', 'zhangsan');
 
--- 发布的客户端文件: 与构建出的版本 (1.0.0.0) 相同, 无新内容; Readme.txt 有内容可下载
+-- 发布的客户端文件: 只有 Readme.txt, 登录时的更新检查找不到更新的文件
 INSERT INTO Sys_ClientFile(FileName, Version, Content) VALUES
- ('Client.exe', '1.0.0.0', NULL), ('DevExpress.dll', '1.0.0.0', NULL), ('Plugins.dll', '1.0.0.0', NULL),
  ('Readme.txt', '1.0.0.1', CAST('ETS 客户端更新说明' AS BLOB));
 
 INSERT INTO GlobalParameter(KeyStr, KeyValue, Param1, Param2) VALUES

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using MiveRel.Controls;
 using MiveRel.Core;
 using MiveRel.Core.Utility;
 using MiveRel.Lang;

@@ -4,8 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using MiveRel.Controls;
-using MiveRel.Core;
 using MiveRel.Core.Utility;
 using MiveRel.Window;
 

@@ -1,7 +1,6 @@
 // 替身 (stand-in): 单点登录 (SSO) 服务的客户端。真正的 SSO 服务不在本项目中；
 // 这里的令牌由 ETS 服务器的 SSOUser 调用解析为用户账号，配置只给出单点登录地址本身。
 using System;
-using MiveRel.Controls;
 
 namespace MiveRel.Client.Outer
 {

@@ -7,7 +7,7 @@ using MiveRel.Core.Utility;
 namespace MiveRel
 {
     /// <summary>
-    /// 本地设置: 键=值 文本文件, 默认为 用户应用数据目录\Quavevo\SaveState.txt, 环境变量 ETS_SAVESTATE 可指定文件
+    /// 本地设置: 键=值 文本文件, 用户应用数据目录\Quavevo\SaveState.txt
     /// </summary>
     public static class SaveState
     {
@@ -20,11 +20,6 @@ namespace MiveRel
         {
             get
             {
-                string path = Environment.GetEnvironmentVariable("ETS_SAVESTATE");
-                if (!string.IsNullOrEmpty(path))
-                {
-                    return path;
-                }
                 return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Quavevo", "SaveState.txt");
             }
         }

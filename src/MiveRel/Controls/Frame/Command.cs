@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace MiveRel.Controls
@@ -13,6 +14,8 @@ namespace MiveRel.Controls
         static ToolTip Tip;
 
         Control control;
+        Thread owner;
+        SynchronizationContext context;
         DockStyle dock = DockStyle.None;
         int autoSizeAdjust;
         bool autoSize;
@@ -38,7 +41,7 @@ namespace MiveRel.Controls
         public EventHandler Click;
 
         /// <summary>生成控件的工厂，替代 CreateControl 的控件类型</summary>
-        public Func<Control> CreateControlHandler { set; get; }
+        public Func<Control> CreateControlHandler { get; set; }
 
         /// <summary>附加数据</summary>
         public object Tag { get; set; }
@@ -81,6 +84,8 @@ namespace MiveRel.Controls
         internal void Attach(Control Ctl)
         {
             control = Ctl;
+            owner = Thread.CurrentThread;
+            context = SynchronizationContext.Current;
             Ctl.Click += (o, e) =>
             {
                 if (DropDownMenu != null && DropDownMenu.Items.Count > 0)
@@ -92,15 +97,15 @@ namespace MiveRel.Controls
         }
 
         /// <summary>
-        /// 把属性同步到控件（非界面线程时转到界面线程）
+        /// 把属性同步到控件（在其它线程改动时转到创建控件的界面线程）
         /// </summary>
         void Update()
         {
             Control ctl = control;
             if (ctl == null) return;
-            if (ctl.InvokeRequired)
+            if (Thread.CurrentThread != owner && context != null)
             {
-                ctl.BeginInvoke(new Action(Update));
+                context.Post(o => Update(), null);
                 return;
             }
             StarCommandLink link = ctl as StarCommandLink;

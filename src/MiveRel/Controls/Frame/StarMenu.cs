@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Drawing;
 using System.Windows.Forms;
 using MiveRel.Core.Utility;
 
@@ -22,7 +23,7 @@ namespace MiveRel.Controls
     {
         public StarMenu()
         {
-            Items = new StarMenuItemCollection(base.Items);
+            Items = new StarMenuItemCollection(() => base.Items);
         }
 
         /// <summary>菜单项</summary>
@@ -40,17 +41,32 @@ namespace MiveRel.Controls
     }
 
     /// <summary>
-    /// 下拉菜单/右键菜单
+    /// 下拉菜单：可在任意线程上建好菜单项，菜单本身在第一次显示时（界面线程）才创建
     /// </summary>
-    public class StarContextMenu : ContextMenuStrip
+    public class StarContextMenu
     {
+        ContextMenuStrip strip;
+
         public StarContextMenu()
         {
-            Items = new StarMenuItemCollection(base.Items);
+            Items = new StarMenuItemCollection(null);
         }
 
         /// <summary>菜单项</summary>
-        public new StarMenuItemCollection Items { get; private set; }
+        public StarMenuItemCollection Items { get; private set; }
+
+        /// <summary>
+        /// 在控件的 Location 处显示
+        /// </summary>
+        internal void Show(Control Owner, Point Location)
+        {
+            if (strip == null)
+            {
+                strip = new ContextMenuStrip();
+                Items.Attach(strip.Items);
+            }
+            strip.Show(Owner, Location);
+        }
     }
 
     /// <summary>
@@ -63,7 +79,7 @@ namespace MiveRel.Controls
 
         public StarMenuItem()
         {
-            Items = new StarMenuItemCollection(DropDownItems);
+            Items = new StarMenuItemCollection(() => DropDownItems);
         }
 
         /// <summary>
@@ -131,16 +147,17 @@ namespace MiveRel.Controls
     }
 
     /// <summary>
-    /// 菜单项集合（分组项前自动加分隔线）
+    /// 菜单项集合（分组项前自动加分隔线）；菜单控件在第一次加项（或 Attach）时才取得
     /// </summary>
     public class StarMenuItemCollection : IEnumerable<StarMenuItem>
     {
-        readonly ToolStripItemCollection owner;
+        readonly Func<ToolStripItemCollection> getOwner;
         readonly List<StarMenuItem> list = new List<StarMenuItem>();
+        ToolStripItemCollection owner;
 
-        internal StarMenuItemCollection(ToolStripItemCollection Owner)
+        internal StarMenuItemCollection(Func<ToolStripItemCollection> GetOwner)
         {
-            owner = Owner;
+            getOwner = GetOwner;
         }
 
         internal int Count { get { return list.Count; } }
@@ -149,9 +166,24 @@ namespace MiveRel.Controls
 
         public void Add(StarMenuItem Item)
         {
-            if (Item.BeginGroup && list.Count > 0) owner.Add(new ToolStripSeparator());
-            owner.Add(Item);
             list.Add(Item);
+            if (owner == null && getOwner != null) owner = getOwner();
+            if (owner != null) Put(list.Count - 1);
+        }
+
+        /// <summary>
+        /// 把已加的项放到菜单控件上
+        /// </summary>
+        internal void Attach(ToolStripItemCollection Owner)
+        {
+            owner = Owner;
+            for (int i = 0; i < list.Count; i++) Put(i);
+        }
+
+        void Put(int Index)
+        {
+            if (list[Index].BeginGroup && Index > 0) owner.Add(new ToolStripSeparator());
+            owner.Add(list[Index]);
         }
 
         public StarMenuItem Add(string Text, string ImageKey, HotKeys HotKey, bool BeginGroup = false)
@@ -171,7 +203,7 @@ namespace MiveRel.Controls
 
         public void Clear()
         {
-            owner.Clear();
+            if (owner != null) owner.Clear();
             list.Clear();
         }
 
