@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 
 namespace MiveRel.Core
 {
@@ -56,6 +57,9 @@ namespace MiveRel.Core
             byte[] body = Encoding.UTF8.GetBytes(form);
 
             DataSet ds = new DataSet();
+            // Mono 的 HttpWebRequest 在界面线程的同步上下文里同步等待会死锁, 请求期间去掉上下文
+            SynchronizationContext context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
             try
             {
                 using (Stream stream = request.GetRequestStream())
@@ -76,6 +80,10 @@ namespace MiveRel.Core
                     if (inner is SocketException) throw inner;
                 }
                 throw;
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
             }
 
             DataTable error = ds.Tables["_Error"];

@@ -22,6 +22,10 @@ namespace MiveRel
         {
             UserId = SaveState.Read("User");
             Language = SaveState.Read("Language");
+            if (string.IsNullOrEmpty(Language))
+            {
+                Language = "zh";
+            }
             Cdmp = new CdmpSubSystem(this);
             Habit = new UserHabit(this);
             MessagePool = new MessagePool(this);
@@ -123,10 +127,6 @@ namespace MiveRel
             EmployeeName = row["EmployeeName"] as string;
             CorpId = row["CorpId"] as string;
             CorpName = row["CorpName"] as string;
-            if (string.IsNullOrEmpty(Language))
-            {
-                Language = row["Language"] as string;
-            }
             IsShowOnlineUsers = true.Equals(row["IsShowOnlineUsers"]);
             IsEnabledHistory = true.Equals(row["IsEnabledHistory"]);
             IsPassCheck = true.Equals(row["IsPassCheck"]);
