@@ -5,6 +5,8 @@ cd "$(dirname "$0")"
 port=${ETS_PORT:-8881}
 dotnet build stubs/EtsServer -nologo -v:q -clp:NoSummary
 dotnet build src/Client.csproj -nologo -v:q -clp:NoSummary
+# 替身插件 Plugins.dll (功能设置指向的页面), 生成后复制到 Client.exe 旁边
+dotnet build stubs/Plugins -nologo -v:q -clp:NoSummary
 mkdir -p "$HOME/.ets"
 dotnet stubs/EtsServer/bin/Debug/net10.0/EtsServer.dll --port "$port" --db "$HOME/.ets/ets.db" &
 server=$!

@@ -276,6 +276,7 @@ namespace MiveRel.Client
         Command cmdService = null;
         Command cmdProcess = null;
         MessagePanel Message = new MessagePanel();
+        Awake DelayAwake = new Awake(UserHelper.Current);
 
         NotifyIcon NotifyIcon = null;
 
@@ -1143,6 +1144,9 @@ namespace MiveRel.Client
             cmdHomePage4.Visible = false;
             cmdHomePage5.Visible = false;
 
+            UserHabit habit = CurrentUser.Habit;
+            habit.Initialize(dtHabit);
+
             ThreadPool.QueueUserWorkItem(new WaitCallback(b =>
             {
                 if (dtHomePage.Rows.Count > 0)
@@ -1158,8 +1162,6 @@ namespace MiveRel.Client
                     }
                 }
 
-                UserHabit habit = CurrentUser.Habit;
-                habit.Initialize(dtHabit);
                 cmdHelp.Visible = CurrentUser.IsShowOnlineUsers;
 
                 //====================== insert user info
@@ -1254,6 +1256,7 @@ namespace MiveRel.Client
             this.Controls.Add(Message);
             this.Message.Height = 0;
             CurrentUser.MessagePool.Start();
+            DelayAwake.Initialize();
             CurrentUser.MessagePool.Registry(MessageType.SystemNotice, "", ShowMessagePanel);
             CurrentUser.MessagePool.Registry(MessageType.Common, "", ShowMessagePanel);
             CurrentUser.MessagePool.Registry(MessageType.SubSystemNotice, "", ShowMessagePanel);

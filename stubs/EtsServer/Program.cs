@@ -54,7 +54,8 @@
  * - `DownloadFile` (fileName) -> `_Value0` base64 content of the published client file.
  * - `CheckUserExsit` (employeeId, md5Password, flag) -> `_Value0` "True"/"False".
  * - `_GetMachineCode` () -> `_Value0` the machine code of the server host.
- * - `_SoftLicenceCheck_Quavevo` (...) -> always refused: Kind Server error (no arg / "GetProject"); a base64 licence file ->
+ * - `_SoftLicenceCheck_Quavevo` (...) -> always refused: no arg -> table `Title`(Title) one row, the refusal reason, and no
+ *   table `Right` (the licence items); "GetProject" -> Kind Server error; a base64 licence file ->
  *   table with column `___Error` and ExtendedProperties["Msg"] = reason.
  * - `GetOption` (name) -> table `Option`(Name, Value).
  * - `ServerTime` () -> `_Value0` "yyyy-MM-dd HH:mm:ss".
@@ -64,7 +65,8 @@
  *   (`sp_Sys_Logon` with $Name ChangePassword: 0 no account, 2 wrong old password, 1 changed).
  * - `SSOAddress` () -> `_Value0` address ("" = SSO off). `SSOUser` (token) -> `_Value0` user id ("" when unknown).
  * - `GetMessages` () -> table `Message`(MasterType, SubMsgType, Subject, Content, Sender, DetailType, PrimaryVal, FormId)
- *   for the session's user, each delivered once.
+ *   for the session's user, each delivered once; when the number of sessions changed since the session's last poll, one
+ *   more row (SystemNotice, DisplayCount, Content = that number): the online-user count.
  * - `GetOnlineUsers` () -> table `User`(UserId, UserName, LoginTime).
  * - `GetCurentMessageInfo` (type, employeeId, areaId, childType, today) -> table (ID, BizMainKey, ProjectName, Content,
  *   RepYears, Subject, MsgTime, EmployeeName, EndTime, Abstract, ChildType).
@@ -105,6 +107,7 @@ namespace EtsServer
     {
         public string Id, UserId, UserName, JobId, AreaId;
         public DateTime LoginTime;
+        public int OnlineCount;
     }
 
     /// <summary>
@@ -245,8 +248,10 @@ namespace EtsServer
                 case "CheckFileVersion":
                     foreach (string name in a)
                     {
+                        // 按文件名查 (FrmFileInfo 在 Linux 上送来完整路径: 它按 '\' 取文件名), 原样答回
                         Value(ds, name);
-                        Value(ds, Str(Scalar("select Version from Sys_ClientFile where FileName = $0", name)) ?? "");
+                        Value(ds, Str(Scalar("select Version from Sys_ClientFile where FileName = $0",
+                            Path.GetFileName(name.Replace('\\', '/')))) ?? "");
                     }
                     break;
                 case "DownloadFile":
@@ -373,6 +378,12 @@ namespace EtsServer
             if (t.Rows.Count > 0)
                 Exec("update Message set Delivered = 1 where UserId = $0 and Delivered = 0 and Id <= $1", s.UserId, t.Rows[t.Rows.Count - 1]["Id"]);
             t.Columns.Remove("Id");
+            // 在线人数变化时附一条 DisplayCount 消息
+            if (s.OnlineCount != Sessions.Count)
+            {
+                s.OnlineCount = Sessions.Count;
+                t.Rows.Add("SystemNotice", "DisplayCount", "在线人数", s.OnlineCount.ToString(Inv), "", "", "", "");
+            }
             ds.Tables.Add(t);
         }
 
@@ -381,7 +392,15 @@ namespace EtsServer
         /// </summary>
         static void Licence(DataSet ds, string[] a)
         {
-            if (a.Length == 0 || a[0] == "GetProject") throw EtsError.Server("未获得软件授权");
+            if (a.Length == 0)
+            {
+                // 授权状态: 只有标题 (拒绝原因), 没有授权项表 Right
+                var title = ds.Tables.Add("Title");
+                title.Columns.Add("Title");
+                title.Rows.Add("未获得软件授权");
+                return;
+            }
+            if (a[0] == "GetProject") throw EtsError.Server("未获得软件授权");
             string msg = "授权文件无效,本服务器不接受授权";
             try
             {

@@ -48,7 +48,8 @@ INSERT INTO Sys_Habit(UserId, Key, Value) VALUES
 INSERT INTO Sys_HomeLink(ImageKey, AddressName, AddressUrl, SortNo) VALUES
  ('Main.Home.gif',     '公司主页', 'http://www.vendor.example',      1),
  ('Base.message_ico.png', '在线服务', 'http://service.vendor.example',  2),
- ('Func.DataForm.gif', '帮助中心', 'http://www.vendor.example/help', 3);
+ ('Func.DataForm.gif', '帮助中心', 'http://www.vendor.example/help', 3),
+ ('Func.DataForm.gif', '项目登记', 'Project',                        4);
 
 INSERT INTO Sys_Option(Name, Value) VALUES ('DelayTime', '5'), ('SSOAddress', '');
 INSERT INTO Sys_Token(Token, UserId) VALUES ('token-zhangsan', 'zhangsan');

@@ -35,7 +35,13 @@ namespace MiveRel.Client
         {
             Form main = Application.OpenForms.OfType<MainForm>().FirstOrDefault();
             if (main == null || main.Controls.Find(LockName, false).Length > 0) return;
-            FrmLock.ShowLocker(IsAutoLock, main, () => LastInputTime = DateTime.Now);
+            // 锁定期间暂存消息, 解锁后再显示
+            LockHelper.SetWindowIsLock();
+            FrmLock.ShowLocker(IsAutoLock, main, () =>
+            {
+                LastInputTime = DateTime.Now;
+                LockHelper.FreeWindowIsLock();
+            });
         }
 
         /// <summary>

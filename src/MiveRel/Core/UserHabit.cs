@@ -83,7 +83,7 @@ namespace MiveRel
         {
             lock (Values)
             {
-                foreach (string key in Values.Keys.Union(Defaults.Keys).ToList())
+                foreach (string key in Values.Keys.Union(Defaults.Keys).Union(Changed.Keys).ToList())
                 {
                     string value;
                     Changed[key] = Defaults.TryGetValue(key, out value) ? value : string.Empty;

@@ -147,7 +147,10 @@ namespace MiveRel.Core.Utility
         {
             try
             {
-                Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
+                // Mono 在 Linux 上不经桌面打开网址: 交给 xdg-open
+                Process.Start(Environment.OSVersion.Platform == PlatformID.Unix
+                    ? new ProcessStartInfo("xdg-open", "\"" + url + "\"") { UseShellExecute = false }
+                    : new ProcessStartInfo(url) { UseShellExecute = true });
             }
             catch (Exception e)
             {

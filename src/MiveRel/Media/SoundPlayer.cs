@@ -22,6 +22,8 @@ namespace MiveRel.Media
             }
             Stop();
             Player = new System.Media.SoundPlayer(path);
+            // 先同步读入: 文件不存在时在这里抛出(调用方捕获), 而不是在 Mono 的播放线程上使程序退出
+            Player.Load();
             Player.Play();
         }
 

@@ -60,6 +60,24 @@ namespace MiveRel.Window
         }
 
         /// <summary>
+        /// 先居中再执行派生类的 OnLoad: Mono 在 OnLoad 之后才按 StartPosition 居中, 会盖掉 OnLoad 里设的位置
+        /// (嵌入其他窗体的非顶层窗体如锁定界面不按 StartPosition 定位, Mono 却仍居中: 改为手动)
+        /// </summary>
+        protected override void OnLoad(System.EventArgs e)
+        {
+            if (!TopLevel)
+            {
+                StartPosition = FormStartPosition.Manual;
+            }
+            else if (StartPosition == FormStartPosition.CenterScreen)
+            {
+                CenterToScreen();
+                StartPosition = FormStartPosition.Manual;
+            }
+            base.OnLoad(e);
+        }
+
+        /// <summary>
         /// 用系统外壳打开网址
         /// </summary>
         public void OpenUrl(string url)

@@ -73,7 +73,15 @@ namespace MiveRel.Controls
         /// </summary>
         public static void DrawBackGround(Graphics g, Image image, Rectangle dest, int srcX, int srcY, int srcWidth, int srcHeight)
         {
-            g.DrawImage(image, dest, new Rectangle(srcX, srcY, srcWidth, srcHeight), GraphicsUnit.Pixel);
+            // 先取出这一块再画满目标区域: libgdiplus 在源、目标等高(或等宽)时不缩放另一方向
+            using (Bitmap part = new Bitmap(srcWidth, srcHeight))
+            {
+                using (Graphics pg = Graphics.FromImage(part))
+                {
+                    pg.DrawImage(image, new Rectangle(0, 0, srcWidth, srcHeight), srcX, srcY, srcWidth, srcHeight, GraphicsUnit.Pixel);
+                }
+                g.DrawImage(part, dest);
+            }
         }
 
         /// <summary>
