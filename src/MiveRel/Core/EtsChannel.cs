@@ -48,6 +48,7 @@ namespace MiveRel.Core
             request.Method = "POST";
             request.Proxy = null;
             request.ServicePoint.Expect100Continue = false;
+            request.KeepAlive = false;
             request.ContentType = "application/x-www-form-urlencoded; charset=utf-8";
             if (!string.IsNullOrEmpty(SessionId))
             {
