@@ -18,7 +18,7 @@ namespace MiveRel.Media
             if (!".wav".Equals(Path.GetExtension(path), StringComparison.OrdinalIgnoreCase))
             {
                 // mp3 等格式需要另外的解码器
-                throw new NotImplementedException("只能播放 .wav 文件: " + path);
+                throw new NotSupportedException("只能播放 .wav 文件: " + path);
             }
             Stop();
             Player = new System.Media.SoundPlayer(path);
