@@ -16,4 +16,6 @@ mkdir -p "$(dirname "$state")"
 touch "$state"
 sed -i '/^Protocol=/d; /^Address=/d' "$state"
 printf 'Protocol=http\nAddress=127.0.0.1:%s\n' "$port" >> "$state"
+# 本机没有 regsvr32 与 dsoframer.ocx: 在 Mono 的注册表里记下控件无需注册, 登录窗口不在后台线程弹出错误
+csharp -e 'Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Quavevo").SetValue("WebOffice", "1");'
 mono src/bin/Debug/net48/Client.exe "$@"

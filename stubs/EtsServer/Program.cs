@@ -3,12 +3,9 @@
  * 数据在 SQLite 中 (--db, 文件不存在时由旁边的 schema.sql + seed.sql 建立), 端口 --port (默认 8881).
  * 运行: dotnet stubs/EtsServer/bin/Debug/net10.0/EtsServer.dll --port 8881 --db /tmp/ets.db
  *
- * 线路格式 (copy of /work/coord/protocol.md, kept current):
+ * 域登录的目录服务 (LDAP) 也是替身: 客户端送来的明文密码, 其 MD5 与帐号的相符即通过.
  *
- * # ETS wire format (client MiveRel.Core transport <-> stubs/EtsServer) — binding for both sides
- *
- * The server (stubs/EtsServer/Program.cs) copies this, kept current, into the comment at its top.
- * The client side is written once (one transport class in src/MiveRel/Core), the server side once.
+ * # ETS wire format (client transport src/MiveRel/Core/EtsChannel.cs <-> stubs/EtsServer)
  *
  * ## Request
  * - `POST http://<address>/<CallName>`  (address = SaveState "Address", e.g. `127.0.0.1:8881`; protocol "http" or empty)
@@ -37,7 +34,8 @@
  *   `Session`(SessionId), `User` one row (UserId, UserName, EmployeeId, EmployeeName, CorpId, CorpName, JobId, AreaId,
  *   Language, IsShowOnlineUsers bool, IsEnabledHistory bool, IsPassCheck bool, HomePageKey, HomePageDll, HomePageClass),
  *   `Job`(JobId, DisplayName, OrgFullName), `Area`(AreaId, AreaText).
- *   password = MD5 hex of the typed password (compare case-insensitively), "LDAP" for domain logon;
+ *   password = MD5 hex of the typed password (compare case-insensitively), or, for domain logon (LDAPLogin), the typed
+ *   password itself, which passes when its MD5 matches;
  *   needCheck "0" (SaveState.NeedCheck false: the sentinel no-check logon) skips the password check.
  *   Errors (Kind Key): `UserNotExist` (param: userId), `PasswordError`, `UserDisabled`.
  *   IsPassCheck is always False (the licence is refused).
@@ -321,14 +319,15 @@ namespace EtsServer
         }
 
         /// <summary>
-        /// 登录: 核对帐号与 MD5 密码 (needCheck 为假时不核对), 建立会话
+        /// 登录: 核对帐号与 MD5 密码或域登录的明文密码 (needCheck 为假时不核对), 建立会话
         /// </summary>
         static void Login(DataSet ds, string userId, string password, bool needCheck)
         {
             DataTable acc = Query("Account", "select UserId, UserName, Password, IsDisabled, JobId, AreaId from Sys_Account where UserId = $0", null, userId);
             if (acc.Rows.Count == 0) throw new EtsError("Key", "UserNotExist", "帐号不存在", userId);
             DataRow r = acc.Rows[0];
-            if (needCheck && !string.Equals((string)r["Password"], password, StringComparison.OrdinalIgnoreCase))
+            if (needCheck && !string.Equals((string)r["Password"], password, StringComparison.OrdinalIgnoreCase)
+                && !string.Equals((string)r["Password"], Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(password))), StringComparison.OrdinalIgnoreCase))
                 throw new EtsError("Key", "PasswordError", "密码错误");
             if ((bool)r["IsDisabled"]) throw new EtsError("Key", "UserDisabled", "帐号已停用");
             var s = new Session

@@ -253,6 +253,23 @@ namespace MiveRel.Client.Tests
         }
 
         [Test]
+        public void DomainLogonSendsTheTypedPasswordAndOpensTheMainWindow()
+        {
+            // 启用域登录: 密码不转 MD5, 由服务器的目录核对
+            MainForm main = null;
+            SaveState.Write("LDAPLogin", "1");
+            using (Answer(new List<string>(), DialogResult.Yes, DialogResult.OK))
+            {
+                OnLogonWindow(f => Login(f, "system", "system", false));
+                Ui.WhenShown(f => f is MainForm, f => main = (MainForm)f);
+                OnLicence(f => f.Close());
+                Logon.Exec(null);
+            }
+            Assert.That(main, Is.Not.Null);
+            Assert.That(UserHelper.Current.UserId, Is.EqualTo("system"));
+        }
+
+        [Test]
         public void CommandLineLogonShowsTheSplashAndOpensTheMainWindowOrTheLogonWindowWithTheError()
         {
             bool splash = false;

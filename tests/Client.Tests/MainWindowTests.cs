@@ -724,14 +724,27 @@ namespace MiveRel.Client.Tests
         }
 
         [Test]
-        public void OpenProgramsFindsNoMenuCfgOnLinux()
+        public void CustomProgramFromMenuCfgIsStartedAndNoPageOpens()
         {
-            // 计算器的 ClassName 为 MiveRel.Sys.OpenPrograms: 不建页面, 按 StartupPath + @"\User\MenuCfg.quavevo" 找外部程序;
-            // Linux 上 '\' 不是目录分隔符, 找不到这个文件, 什么也不打开
-            Open();
-            Ui.Find<StarMenu>(Main, "mnuMain").Items[0].Items.Last().PerformClick();
-            Assert.That(Tabs, Is.EqualTo(new[] { LangMain.HomePage }));
-            Assert.That(Application.OpenForms.Cast<Form>().Where(f => f.Visible).Select(f => f.GetType().Name), Is.EqualTo(new[] { "MainForm" }));
+            // 计算器的 ClassName 为 MiveRel.Sys.OpenPrograms: 不建页面, 启动 StartupPath + @"\User\MenuCfg.quavevo" 中它对应的程序
+            // (Linux 上这是 StartupPath 旁一个名字含 '\' 的文件)
+            string cfg = Application.StartupPath + @"\User\MenuCfg.quavevo";
+            string script = Path.Combine(Path.GetTempPath(), "calculator-" + Guid.NewGuid().ToString("N") + ".sh");
+            File.WriteAllText(cfg, "<MenuCfg><ListMenu><MenuItem><SettingKey>Calculator</SettingKey><FilePath>" + script
+                + "</FilePath></MenuItem></ListMenu></MenuCfg>");
+            File.WriteAllText(script, "#!/bin/sh\ntouch \"$0.ran\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + script).WaitForExit();
+            try
+            {
+                Open();
+                Ui.Find<StarMenu>(Main, "mnuMain").Items[0].Items.Last().PerformClick();
+                Assert.That(Ui.WaitFor(() => File.Exists(script + ".ran")), Is.True, "启动了 MenuCfg 中的程序");
+                Assert.That(Tabs, Is.EqualTo(new[] { LangMain.HomePage }));
+            }
+            finally
+            {
+                foreach (string file in new[] { cfg, script, script + ".ran" }) File.Delete(file);
+            }
         }
 
         [Test]
