@@ -77,7 +77,7 @@ namespace MiveRel.Client.Controls
         {
             if (e.KeyCode == Keys.Down)
             {
-                if ((listBox.Items.Count > listBox.SelectedIndex) &&
+                if ((listBox.Items.Count > listBox.SelectedIndex + 1) &&
                     (listBox.Items.Count > 0))
                 {
                     listBox.SelectedIndex = listBox.SelectedIndex + 1;

@@ -105,8 +105,6 @@ namespace MiveRel.Client.Controls
                         break;
                     }
             }
-
-            base.WndProc(ref m);
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -119,7 +117,7 @@ namespace MiveRel.Client.Controls
                 int nHeight = 18;
                 int nYPadding = 10;
 
-                foreach (SettingInfo set in setCurrent.DetailList)
+                foreach (SettingInfo set in setCurrent.DetailList ?? new List<SettingInfo>())
                 {
                     if (set.IsMenu)
                     {
@@ -181,7 +179,7 @@ namespace MiveRel.Client.Controls
             nCurrentIndex = -1;
             nSelectedIndex = -1;
             int nHeight = 22;
-            foreach (SettingInfo submenu in setCurrent.DetailList)
+            foreach (SettingInfo submenu in setCurrent.DetailList ?? new List<SettingInfo>())
             {
                 if (submenu.IsMenu)
                 {

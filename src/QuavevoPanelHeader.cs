@@ -17,9 +17,9 @@ namespace MiveRel.Client.Controls
         {
             if (SkinHelper.IsUseQuavevoStyle)
             {
-                Image bgImage = Properties.Resources.bj_bar;
-                SkinHelper.DrawBackGround(e.Graphics, bgImage, base.Bounds,
-                    0, 0, bgImage.Width, bgImage.Height);
+                using (Image bgImage = Properties.Resources.bj_bar)
+                    SkinHelper.DrawBackGround(e.Graphics, bgImage, ClientRectangle,
+                        0, 0, bgImage.Width, bgImage.Height);
             }
             else
                 base.OnPaint(e);

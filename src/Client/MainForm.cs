@@ -344,7 +344,7 @@ namespace MiveRel.Client
             tabHead.IsLimitWidth = true;
             this.ShowInTaskbar = true;
 
-            ThreadPool.QueueUserWorkItem((object b) =>
+            // 在界面线程上先做完: Exec 随即调用的 InitializeForm 要用 LogonData 与 AssistPanel
             {
                 this.SetStyle(ControlStyles.UserPaint, true);
                 this.SetStyle(ControlStyles.AllPaintingInWmPaint, true);
@@ -355,7 +355,7 @@ namespace MiveRel.Client
                 LogonData = Data;
                 InitializeConfig();
                 InitializeSysMenu();
-            });
+            }
 
             picLogo.DoubleClick += (o, e) => OpenAdmin();
             tabHead.ItemCloseClick += (o, e) => ClosePluginPage(e.Item);
@@ -457,6 +457,7 @@ namespace MiveRel.Client
             });
            if(IsNeedConfimToClose)
             MessageDialog.ShowMessage(clickHandler, LangMain.AskExitSys, MessageBoxButtons.OKCancel, MessageBoxDefaultButton.Button2);
+            base.OnFormClosing(e);
         }
 
         private void PerformExit()
@@ -532,7 +533,7 @@ namespace MiveRel.Client
                 int cent = 0;
                 if (int.TryParse(msg.Content, out cent))
                 {
-                    if (string.IsNullOrEmpty(txt) || cent > 100)
+                    if (string.IsNullOrEmpty(txt) || cent >= 100)
                     {
                         if (cent >= 100)
                             this.Message.Open(msg);
@@ -648,7 +649,7 @@ namespace MiveRel.Client
         {
             SkinHelper.CurrentMainForm = this;
 
-            ThreadPool.QueueUserWorkItem((object b) =>
+            SynchronizationContext.Current.Post((object b) =>
             {
                 try
                 {
@@ -677,7 +678,7 @@ namespace MiveRel.Client
 
                 tbTool.ContainerType = StarBorderPanel.SkinBackColorType.SysControl;
                 lineTool.Visible = false;
-            });
+            }, null);
         }
 
         #endregion
@@ -1112,6 +1113,8 @@ namespace MiveRel.Client
 
         private void InitializeForm()
         {
+            if (NotifyIcon != null)
+                NotifyIcon.Dispose();
             NotifyIcon = new NotifyIcon();
             NotifyIcon.Icon = this.Icon;
             NotifyIcon.Text = this.Text;
@@ -1147,7 +1150,7 @@ namespace MiveRel.Client
             UserHabit habit = CurrentUser.Habit;
             habit.Initialize(dtHabit);
 
-            ThreadPool.QueueUserWorkItem(new WaitCallback(b =>
+            SynchronizationContext.Current.Post(new SendOrPostCallback(b =>
             {
                 if (dtHomePage.Rows.Count > 0)
                 {
@@ -1209,7 +1212,7 @@ namespace MiveRel.Client
                 #region 创建帐套切换
                 CreateHistoryView();
                 #endregion
-            }));
+            }), null);
 
             cdmpClient.InitializeSetting(dt, null);
             cmdUser.Text = LangMain.Welcome + " " + CurrentUser.EmployeeName;
@@ -1719,6 +1722,9 @@ namespace MiveRel.Client
             if (null == MyHome)
             {
                 MyHome = CurrentUser.HomePageKey.IsNullOrEmpty() ? new HomePage() : CreateClass(CurrentUser.HomePageDll, CurrentUser.HomePageClass) as BaseHomePage;
+                // 配置的主页加载不了(已提示)时用默认主页
+                if (MyHome == null)
+                    MyHome = new HomePage();
                 MyHome.Dock = DockStyle.Fill;
                 MyHome.Visible = false;
                 tabPanel.AppendItem(MyHome);
@@ -1742,7 +1748,9 @@ namespace MiveRel.Client
         {
             InputString.Exec((value) =>
             {
-                if (value.ToLower() == "admin-password-placeholder")
+                // 管理员密码取自服务器选项 AdminPassword
+                DataTable dt = CurrentUser.Cdmp.GetOption("AdminPassword");
+                if (dt.Rows.Count > 0 && value.ToLower() == dt.Rows[0].GetString("Value"))
                 {
                     CurrentUser.IsAdmin = true;
                 }
@@ -2328,10 +2336,10 @@ namespace MiveRel.Client
             {
                 form.InitializeForm();
             }
-            System.Threading.ThreadPool.QueueUserWorkItem(new WaitCallback(b =>
+            SynchronizationContext.Current.Post(new SendOrPostCallback(b =>
             {
                 CheckInitialPwd(Data, form);
-            }));
+            }), null);
             return form;
         }
 
@@ -2395,6 +2403,7 @@ namespace MiveRel.Client
         {
             if (e.KeyCode == Keys.F1)
             {
+                if (tabHead.SelectedItem == null) return;
                 string strHelpUrl = tabHead.SelectedItem.HelpUrl;
                 if (string.IsNullOrEmpty(strHelpUrl)) return;
                 string[] strHelpArray = strHelpUrl.Split(',');

@@ -27,7 +27,7 @@ CREATE TABLE Sys_Setting(FuncName TEXT PRIMARY KEY, ParentName TEXT NOT NULL DEF
     Parameter TEXT NOT NULL DEFAULT '', SortNo INT NOT NULL DEFAULT 0);
 CREATE TABLE Sys_Right(JobId TEXT NOT NULL, FuncName TEXT NOT NULL, PRIMARY KEY(JobId, FuncName));
 
--- 用户习惯, 首页快捷链接, 服务器选项 (GetOption; 'SSOAddress' 非空 = 启用单点登录), 单点登录令牌
+-- 用户习惯, 首页快捷链接, 服务器选项 (GetOption; 'SSOAddress' 非空 = 启用单点登录; 'AdminPassword' 双击标志输入的管理员密码), 单点登录令牌
 CREATE TABLE Sys_Habit(UserId TEXT NOT NULL COLLATE NOCASE, Key TEXT NOT NULL, Value TEXT NOT NULL DEFAULT '',
     PRIMARY KEY(UserId, Key));
 CREATE TABLE Sys_HomeLink(ImageKey TEXT NOT NULL DEFAULT '', AddressName TEXT NOT NULL DEFAULT '',

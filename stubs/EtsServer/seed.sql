@@ -51,7 +51,7 @@ INSERT INTO Sys_HomeLink(ImageKey, AddressName, AddressUrl, SortNo) VALUES
  ('Func.DataForm.gif', '帮助中心', 'http://www.vendor.example/help', 3),
  ('Func.DataForm.gif', '项目登记', 'Project',                        4);
 
-INSERT INTO Sys_Option(Name, Value) VALUES ('DelayTime', '5'), ('SSOAddress', '');
+INSERT INTO Sys_Option(Name, Value) VALUES ('DelayTime', '5'), ('SSOAddress', ''), ('AdminPassword', 'admin-password-placeholder');
 INSERT INTO Sys_Token(Token, UserId) VALUES ('token-zhangsan', 'zhangsan');
 
 -- 发布的客户端文件: 只有 Readme.txt, 登录时的更新检查找不到更新的文件

@@ -241,13 +241,16 @@ namespace MiveRel.Client.Tests
             try
             {
                 int asked = 0;
+                bool onUi = false;
                 Ui.WhenShown(f => f is ModifyPwd, f =>
                 {
                     asked++;
+                    onUi = !f.InvokeRequired;
                     f.Invoke(new MethodInvoker(f.Close));
                 });
                 Open();
                 Assert.That(Ui.WaitFor(() => asked == 1), Is.True);
+                Assert.That(onUi, Is.True, "在界面线程上显示");
                 CloseMain();
 
                 Sql("update Sys_Account set BasePassword='" + "abc12345".ToBase64UTF8() + "' where UserId='zhangsan'");

@@ -437,6 +437,33 @@ namespace MiveRel.Client.Tests
             });
             MouseClick(items, rects[1].Location + new Size(3, 3));
             Assert.That(popup, Is.EqualTo(new Size(640, 480)));
+
+            // 每个窗口消息只处理一次
+            int wheels = 0;
+            items.MouseWheel += (o, e) => wheels++;
+            Invoke(items, "WndProc", Message.Create(items.Handle, 0x020A, (IntPtr)(120 << 16), IntPtr.Zero));
+            Assert.That(wheels, Is.EqualTo(1));
+        }
+
+        [Test]
+        public void AHomePageThatCannotBeCreatedIsToldAndTheDefaultOneOpens()
+        {
+            CdmpSubSystem cdmp = UserHelper.Current.Cdmp;
+            cdmp.Connect(new ServiceSite("http", Setup.Address), true);
+            cdmp.Login("zhangsan", "123456".GetMd5HashHex(), false, ClientUI.WinAdv);
+            string set = "update Sys_Account set HomePageKey = '{0}', HomePageClass = '{0}' where UserId = 'zhangsan'";
+            cdmp.Invoke("ExecuteSql", string.Format(set, "NoSuchHome"));
+            try
+            {
+                List<string> told = Answer(DialogResult.OK);
+                Open();
+                Assert.That(told, Is.EqualTo(new[] { string.Format(LangMain.DllOrClassFault, "", "NoSuchHome") }));
+                Assert.That(Field<Control>("MyHome"), Is.InstanceOf<HomePage>());
+            }
+            finally
+            {
+                cdmp.Invoke("ExecuteSql", string.Format(set, ""));
+            }
         }
 
         [Test]
@@ -721,6 +748,21 @@ namespace MiveRel.Client.Tests
             Assert.That(UserHelper.Current.IsAdmin, Is.True);
             Assert.That(UserHelper.Current.CheckRight("NoSuchFunction"), Is.True, "管理员有全部权限");
             UserHelper.Current.IsAdmin = false;
+
+            // 密码是服务器选项 AdminPassword
+            string set = "update Sys_Option set Value = '{0}' where Name = 'AdminPassword'";
+            UserHelper.Current.Cdmp.Invoke("ExecuteSql", string.Format(set, "other"));
+            try
+            {
+                enter("Other");
+                Invoke(logo, "OnDoubleClick", EventArgs.Empty);
+                Assert.That(UserHelper.Current.IsAdmin, Is.True);
+            }
+            finally
+            {
+                UserHelper.Current.IsAdmin = false;
+                UserHelper.Current.Cdmp.Invoke("ExecuteSql", string.Format(set, "admin-password-placeholder"));
+            }
         }
 
         [Test]

@@ -74,6 +74,8 @@ namespace MiveRel.Client.Controls
             if (!SaveState.LeftNavigateShow) return;
             if (bIsInited) return;
             nCurrentIndex = 0;
+            foreach (StarNavBar bar in dicBarList.Values)
+                bar.Dispose();
             dicBarList.Clear();
 
             pnlBody.Controls.Clear();
@@ -104,9 +106,9 @@ namespace MiveRel.Client.Controls
                     dicBarList.Add(itemParent.FuncName, navBar);
                     navBar.ItemClick = (SettingInfo childSet) =>
                         {
+                            if (null == childSet) return;
                             if (CurrentUser.CheckRight(childSet.FuncName))
                             {
-                                if (null == childSet) return;
                                 if (!childSet.IsPopup)
                                     mainForm.OpenPage(RefreshMode.RefreshConditon, childSet.FuncName);
                                 else
