@@ -291,7 +291,8 @@ namespace MiveRel.Client.Controls
                 Color itemColor = Color.Black;
                 if (e.Index == this.SelectedIndex)
                 {
-                    e.Graphics.FillRectangle(new SolidBrush(SkinHelper.SelectRowColor), e.Bounds);
+                    using (SolidBrush brush = new SolidBrush(SkinHelper.SelectRowColor))
+                        e.Graphics.FillRectangle(brush, e.Bounds);
                     itemColor = Color.White;
                 }
 
@@ -300,7 +301,8 @@ namespace MiveRel.Client.Controls
                 if ((null != imgIcon))
                     e.Graphics.DrawImage(imgIcon, new Rectangle(6, e.Bounds.Top+3, 16, 16));
 
-                e.Graphics.DrawString(stringName, this.Font, new SolidBrush(itemColor), new PointF(25, e.Bounds.Top + 3));
+                using (SolidBrush brush = new SolidBrush(itemColor))
+                    e.Graphics.DrawString(stringName, this.Font, brush, new PointF(25, e.Bounds.Top + 3));
                 e.Handled = true;
             }
         }

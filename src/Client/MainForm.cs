@@ -2336,10 +2336,10 @@ namespace MiveRel.Client
             {
                 form.InitializeForm();
             }
-            SynchronizationContext.Current.Post(new SendOrPostCallback(b =>
+            form.Shown += (o, e) => form.BeginInvoke(new MethodInvoker(() =>
             {
                 CheckInitialPwd(Data, form);
-            }), null);
+            }));
             return form;
         }
 
