@@ -196,6 +196,11 @@ namespace MiveRel.Client
 			}
 			catch (Exception e)
 			{
+				if (InvokeRequired)
+				{
+					//登录的后台线程中: 在界面线程显示错误
+					return (bool)Invoke(new Func<bool>(() => { EnableControl(true); return ProcessExecption(e); }));
+				}
 				EnableControl(true);
 				return ProcessExecption(e);
 			}
@@ -340,6 +345,7 @@ namespace MiveRel.Client
 		{
 			Stream iconStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("MiveRel.Client.Resource.App.ico");
 			ProductHelper.ApplicationIcon = new Icon(iconStream);
+			iconStream.Dispose();
 			frmLogon = new MiveRel.Window.BaseForm();
 			frmLogon.ClientSize = this.Size;
 			frmLogon.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
@@ -353,12 +359,13 @@ namespace MiveRel.Client
 				frmLogon.Load += (o, e) =>
 				{
 					Action act = () => Connect(true);
-					frmLogon.Invoke(new Action(() => act.BeginInvoke(null, null)));
+					//窗体显示后在界面线程连接(连接会更新界面)
+					frmLogon.BeginInvoke(act);
 				};
 			}
 			this.txtUser.Text = UserId;
 			this.txtPwd.Text = string.Empty;
-			if (UserId.IsNullOrEmpty()) this.txtPwd.Focus(); else this.txtUser.Focus();
+			if (UserId.IsNullOrEmpty()) this.txtUser.Focus(); else this.txtPwd.Focus();
 			SkinHelper.CurrentMainForm = frmLogon;
 			this.Dock = System.Windows.Forms.DockStyle.Fill;
 			if (bIsAutoLogin)
@@ -434,7 +441,7 @@ namespace MiveRel.Client
 						}
 						else callBack.Invoke(true);
 					}
-					else
+					else if (null != callBack)
 					{
 						callBack.Invoke(false);
 					}
@@ -457,7 +464,8 @@ namespace MiveRel.Client
 									}
 									else
 									{
-										callBack.Invoke(true);
+										//不更新, 直接打开主界面
+										this.OpenMain();
 									}
 								}, msg, MessageBoxButtons.OKCancel, MessageBoxDefaultButton.Button1);
 							}
@@ -673,7 +681,7 @@ namespace MiveRel.Client
 					{
 						File.Delete(bat);
 					}
-					string aac = String.Format("regsvr32 /s {0}\\{1}", StartHome, FileName);
+					string aac = String.Format("regsvr32 /s \"{0}\\{1}\"", StartHome, FileName);
 					Byte[] vbt = Encoding.UTF8.GetBytes(aac);
 					MiveRelExtend.WriteToFile(vbt, bat);
 					using (System.Diagnostics.Process killer = new System.Diagnostics.Process())

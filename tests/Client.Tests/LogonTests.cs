@@ -51,6 +51,7 @@ namespace MiveRel.Client.Tests
             typeof(Logon).GetField("frmMain", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Logon.outer = "";
             MainForm.IsNeedConfimToClose = true;
+            Control.CheckForIllegalCrossThreadCalls = false;
         }
 
         #region 辅助
@@ -193,6 +194,8 @@ namespace MiveRel.Client.Tests
             const string failed = "连接服务器失败,请检查ETS服务是否启动";
             string atStart = null, atLogin = null;
             SaveState.Write("Address", ClosedAddress());
+            // 登录时的连接不得在后台线程操作界面
+            Control.CheckForIllegalCrossThreadCalls = true;
             OnLogonWindow(f =>
             {
                 Control info = Ui.Find<Control>(f, "lblInfo");
@@ -270,6 +273,31 @@ namespace MiveRel.Client.Tests
         }
 
         [Test]
+        public void FailedUpdateCheckAtLogonAsksToForceTheUpdateAndCancelOpensTheMainWindow()
+        {
+            // 服务端取不到文件版本(版本不一致): 问是否强制更新, 取消则照常打开主界面
+            var texts = new List<string>();
+            MainForm main = null;
+            Sql("alter table Sys_ClientFile rename to Sys_ClientFile0");
+            try
+            {
+                using (Answer(texts, DialogResult.Yes, DialogResult.Cancel, DialogResult.OK))
+                {
+                    OnLogonWindow(f => Login(f, "zhangsan", "123456", false));
+                    Ui.WhenShown(f => f is MainForm, f => main = (MainForm)f);
+                    OnLicence(f => f.Close());
+                    Logon.Exec(null);
+                }
+            }
+            finally
+            {
+                Sql("alter table Sys_ClientFile0 rename to Sys_ClientFile");
+            }
+            Assert.That(main, Is.Not.Null);
+            Assert.That(texts.First(), Does.StartWith("获取更新信息失败"));
+        }
+
+        [Test]
         public void CommandLineLogonShowsTheSplashAndOpensTheMainWindowOrTheLogonWindowWithTheError()
         {
             bool splash = false;
@@ -321,6 +349,8 @@ namespace MiveRel.Client.Tests
             string cached = null, token = null, user = null;
             bool licence = false;
             Sql("update Sys_Option set Value = 'http://sso.vendor.example' where Name = 'SSOAddress'");
+            // 启动时的连接(含单点登录)不得在后台线程操作界面
+            Control.CheckForIllegalCrossThreadCalls = true;
             try
             {
                 using (Answer(texts, DialogResult.Yes, DialogResult.OK))

@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -98,6 +100,32 @@ namespace MiveRel.Client.Tests
             Assert.That(zhLogin, Is.EqualTo("登录"));
             Assert.That(LangMain.LogonLogin, Is.EqualTo("登录"));
             Assert.That(SaveState.Read("FormFill"), Is.EqualTo("0"));
+        }
+
+        [Test]
+        public void FailedWebOfficeRegistrationIsNotRecordedAndTriedAgain()
+        {
+            // regsvr32 注册失败(返回非 0): 不记下已注册
+            string dir = Path.Combine(Path.GetTempPath(), "regsvr32-fails"), tool = Path.Combine(dir, "regsvr32");
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(tool, "#!/bin/sh\nexit 3\n");
+            Process.Start("chmod", "+x " + tool).WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\Quavevo"))
+            {
+                key.DeleteValue("WebOffice", false);
+            }
+            try
+            {
+                Assert.That(FormHelper.RegistryWebOffice(), Is.False);
+                Assert.That(RegHelper.CheckRegValueInRoot("WebOffice"), Is.False);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+                RegHelper.SetRegValueInRootPath("WebOffice", "1");
+            }
         }
 
         [Test]

@@ -26,12 +26,13 @@ namespace MiveRel.Client.Controls
                 Bitmap bmp = Properties.Resources.bj_bar;
                 SkinHelper.DrawBackGround(
                 e.Graphics,
-                Properties.Resources.bj_bar,
+                bmp,
                 new Rectangle(0, 0, this.Width, this.Height),
                 0,
                 60 - this.Height-2,
                 (int)bmp.Width,
                 this.Height);
+                bmp.Dispose();
             }
             else
             {

@@ -175,8 +175,9 @@ namespace MiveRel.Client
 			{
 				bool result = false;
 				RegistryKey localMachine = Registry.LocalMachine;
-				RegistryKey rk = localMachine.OpenSubKey( "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true );
+				RegistryKey rk = localMachine.OpenSubKey( "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", false );
 				string[] vNames = rk.GetValueNames();
+				rk.Close();
 
 				foreach ( string name in vNames )
 				{
@@ -203,6 +204,7 @@ namespace MiveRel.Client
 			try
 			{
 				RegHelper.SetRegValue( @"Software\Microsoft\Office\12.0\Excel\Security", "ExtensionHardening", 0, RegHelper.RegistryType.HKEY_LOCAL_MACHINE, true );
+				return true;
 			}
 			catch { }
 
@@ -224,7 +226,13 @@ namespace MiveRel.Client
 				{
 					string dircorepath = AppDomain.CurrentDomain.BaseDirectory + "/dsoframer.ocx";
 
-					Process.Start( new ProcessStartInfo( "regsvr32", "/s \"" + dircorepath + "\"" ) { CreateNoWindow = true } );
+					Process regsvr = Process.Start( new ProcessStartInfo( "regsvr32", "/s \"" + dircorepath + "\"" ) { CreateNoWindow = true } );
+					regsvr.WaitForExit();
+					//注册失败时不记下, 下次再注册
+					if ( regsvr.ExitCode != 0 )
+					{
+						return false;
+					}
 
 					RegHelper.SetRegValueInRootPath( keyString, "1" );
 				}
@@ -232,6 +240,7 @@ namespace MiveRel.Client
 			catch (Exception e)
 			{
 				MessageBox.Show( e.Message );
+				return false;
 			}
 			return true;
 		}
