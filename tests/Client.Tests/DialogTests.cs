@@ -391,6 +391,25 @@ namespace MiveRel.Client.Tests
             }
         }
 
+        [Test]
+        public void MyHabitPageIndexAndComboTextFollowTheChoice()
+        {
+            Open();
+            List<string> seen = new List<string>();
+            Ui.WhenShown(f => f is MyHabit, f =>
+            {
+                StarTabPanel pages = Ui.Find<StarTabPanel>(f, "tabPanel");
+                pages.SelectedIndex = 2;
+                seen.Add(pages.SelectedItem.Name);
+                StarComboBoxEditor color = Ui.Find<StarComboBoxEditor>(f, "cboCheckedColor");
+                color.SelectedValue = "Red";
+                seen.Add(color.Text);
+                Ui.Click(Ui.Find<Control>(f, "btnExit"));
+            });
+            Menu(LangMain.MenuMyUsed);
+            Assert.That(seen, Is.EqualTo(new[] { "pagMessageAwake", LangMain.MyUsedRed }));
+        }
+
         #endregion
 
         #region 锁定应用

@@ -125,7 +125,9 @@ namespace MiveRel
                 for (int i = 0; i < args.Count; i += 2)
                 {
                     Values[args[i]] = args[i + 1];
-                    Changed.Remove(args[i]);
+                    // 保存期间又改过的值留待下次保存
+                    string pending;
+                    if (Changed.TryGetValue(args[i], out pending) && pending == args[i + 1]) Changed.Remove(args[i]);
                 }
             }
             // 习惯在主界面信息的缓存中

@@ -30,6 +30,7 @@ namespace MiveRel.Controls
             Box.Dock = DockStyle.Fill;
             Box.FlatStyle = FlatStyle.Flat;
             Box.SelectedIndexChanged += (o, e) => OnSelectedValueChanged(e);
+            Box.TextChanged += (o, e) => OnTextChanged(e);
             Controls.Add(Box);
         }
 
@@ -54,6 +55,15 @@ namespace MiveRel.Controls
         {
             get { return borderColor; }
             set { borderColor = value; Invalidate(); }
+        }
+
+        /// <summary>
+        /// 下拉框中的文字
+        /// </summary>
+        public override string Text
+        {
+            get { return Box.Text; }
+            set { Box.Text = value; }
         }
 
         /// <summary>

@@ -118,7 +118,7 @@ namespace MiveRel.Controls
             set
             {
                 sortOrder = value;
-                Sorted = true;
+                Sorted = value != ColumnSortOrder.None;
             }
         }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows.Forms;
 using MiveRel.Window;
 
@@ -21,6 +22,8 @@ namespace MiveRel.Controls
     public class StarTabPanel : StarBorderPanel
     {
         Control selectedItem;
+        /// <summary>按加入先后排列的页面(BringToFront 不改变它)</summary>
+        readonly List<Control> items = new List<Control>();
 
         /// <summary>
         /// 追加页面（充满、先隐藏，由 SelectedItem 显示）
@@ -56,7 +59,19 @@ namespace MiveRel.Controls
         /// <summary>按序号显示页面</summary>
         public int SelectedIndex
         {
-            set { SelectedItem = Controls[value]; }
+            set { SelectedItem = items[value]; }
+        }
+
+        protected override void OnControlAdded(ControlEventArgs e)
+        {
+            base.OnControlAdded(e);
+            items.Add(e.Control);
+        }
+
+        protected override void OnControlRemoved(ControlEventArgs e)
+        {
+            base.OnControlRemoved(e);
+            items.Remove(e.Control);
         }
 
         /// <summary>
