@@ -559,6 +559,30 @@ namespace MiveRel.Client.Tests
             Assert.That(client["CreateTime"], Is.EqualTo(File.GetLastWriteTime(exe)));
             Assert.That(table.Rows.Cast<DataRow>().Where(r => r["sVersion"] as string != "").Select(r => Path.GetFileName((string)r["FileName"]) + " " + r["sVersion"]),
                 Is.EqualTo(new[] { "Plugins.dll 9.0.0.0" }));
+
+            // 服务器连不上: 提示错误, 表格不绑定
+            string address = SaveState.Read("Address");
+            SaveState.Write("Address", "127.0.0.1:1");
+            List<string> texts = new List<string>();
+            object source = null;
+            try
+            {
+                Assert.That(() => Cdmp.Connect(new ServiceSite("http", "127.0.0.1:1"), true), Throws.Exception);
+                AnswerMessages(texts, DialogResult.OK);
+                Ui.WhenShown(f => f is FrmFileInfo && texts.Count == 1, f =>
+                {
+                    source = ((DataGridView)Ui.Find<StarDataGrid>(f, "dgFileInfo")).DataSource;
+                    f.Close();
+                });
+                Menu("软件版本");
+            }
+            finally
+            {
+                SaveState.Write("Address", address);
+                LogOn("zhangsan", "123456".GetMd5HashHex());
+            }
+            Assert.That(texts, Has.Count.EqualTo(1));
+            Assert.That(source, Is.Null);
         }
 
         [Test]

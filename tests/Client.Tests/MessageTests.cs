@@ -156,10 +156,15 @@ namespace MiveRel.Client.Tests
             Assert.That(timer.Interval, Is.InRange(80000, 90000));
             Assert.That(timer.Enabled, Is.True);
 
-            // 已到时的提醒: 照原样不再定时
+            // 已到时的提醒: 显示并删去, 按余下最早的一条再定时
             table.Rows[0]["AwakeTime"] = User.Cdmp.ServerTime.AddMinutes(-1);
+            string text = null;
+            Ui.AnswerMessage(DialogResult.OK, t => text = t);
             tick();
-            Assert.That(timer.Enabled, Is.False);
+            Assert.That(text, Is.EqualTo("项目周报"));
+            Assert.That(table.Rows.Count, Is.EqualTo(1));
+            Assert.That(timer.Enabled, Is.True);
+            Assert.That(timer.Interval, Is.EqualTo(300000));
 
             // 初始化已过 5 分钟: 重新读 _Awake, 2 秒后再查
             AwakeFieldInfo("InitializeTime").SetValue(Field<Awake>("DelayAwake"), User.Cdmp.ServerTime.AddMinutes(-6));

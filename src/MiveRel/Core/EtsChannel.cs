@@ -71,6 +71,8 @@ namespace MiveRel.Core
                 using (Stream stream = response.GetResponseStream())
                 {
                     ds.ReadXml(stream, XmlReadMode.ReadSchema);
+                    // 服务器送来的行为未修改状态, 本地删除后才能 AcceptChanges
+                    ds.AcceptChanges();
                 }
             }
             catch (WebException e)

@@ -66,7 +66,7 @@ namespace MiveRel.Client
                 foreach (string f in fs)
                 {
                     FileInfo fi = new FileInfo(f);
-                    string exp = fi.Extension;
+                    string exp = fi.Extension.ToLower();
                     if (exp.EndsWith(".dll") || exp.EndsWith(".exe") || exp.EndsWith(".ocx"))
                     {
                         string fname = f;
@@ -102,7 +102,7 @@ namespace MiveRel.Client
                     }
                 }
                 thd.dtSource = dt;
-            }catch{}
+            }catch{ throw; }
             };
 
             ThreadHelper.TheadEventHandler ThreadResult = (ThreadHelper thd) =>
@@ -113,7 +113,7 @@ namespace MiveRel.Client
                 this.dgFileInfo.RefreshColumns(true);
 
             };
-            cdmpSubsys.ThreadRun(ThreadAction, ThreadResult, this);
+            cdmpSubsys.ThreadRun(ThreadAction, ThreadResult, (thd) => MessageDialog.ShowError(thd.CurrentError), this);
         }
 
         private void InitializeComponent()

@@ -109,6 +109,7 @@ namespace MiveRel.Client
         {
             ModifyPwd ui = new ModifyPwd();
             ui.ShowDialog();
+            ui.Dispose();
         }
         private void SetText()
         {

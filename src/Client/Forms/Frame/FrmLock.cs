@@ -221,7 +221,7 @@ namespace MiveRel.Client
         protected override void OnPaintBackground(PaintEventArgs e)
         {
             //变化或者窗口改变
-            e.Graphics.DrawImage(Resources.Logon, new Point(0, 0));
+            e.Graphics.DrawImage(this.BackgroundImage, new Point(0, 0));
         }
 
         private void txtUser_KeyPress(object sender, KeyPressEventArgs e)

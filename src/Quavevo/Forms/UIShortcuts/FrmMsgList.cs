@@ -75,7 +75,7 @@ namespace MiveRel.Client
             //给进度树加个底色框
             StarControlExtend.AddBackGroupBox(this.topTree, "我的项目");
             //计时器
-            this.timer1.Stop();
+            this.timer1.Start();
         }
 
 

@@ -114,14 +114,14 @@ namespace MiveRel.Client
             string[] strNames = assembly.GetManifestResourceNames();
             foreach (string strName in strNames)
             {
-                if (strName.EndsWith(FileName))
+                if (strName.EndsWith(System.IO.Path.GetFileName(FileName)))
                 {
                     using (Stream stream = assembly.GetManifestResourceStream(strName))
                     {
                         byte[] data = new byte[stream.Length];
                         stream.Read(data, 0, data.Length);
 
-                        MiveRelExtend.WriteToFile(data, AppDomain.CurrentDomain.BaseDirectory + FileName);
+                        MiveRelExtend.WriteToFile(data, FileName);
                     }
 
                     return;
@@ -261,7 +261,7 @@ namespace MiveRel.Client
                 {
                     if (!File.Exists(SoundPath))
                     {
-                        WriteSoundFile(System.IO.Path.GetFileName(SoundPath));
+                        WriteSoundFile(SoundPath);
                     }
                     Player.Stop();
                     Player.Play(SoundPath);
@@ -595,6 +595,16 @@ namespace MiveRel.Client
             {
                 SetDelay();
             }
+            else
+            {
+                //显示到时的提醒并删除, 再按下一条设置定时器
+                foreach (DataRow Row in Rows)
+                {
+                    MiveRel.Window.MessageDialog.ShowMessage(Row["Subject"].ToString());
+                    SetDelay(Row, null);
+                }
+                SetDelay();
+            }
         }
 
         /// <summary>
@@ -607,7 +617,7 @@ namespace MiveRel.Client
             //计算Table中最小的一条
             if (Table.Rows.Count > 0)
             {
-                TimeSpan NextTime = MiveRelExtend.GetDateTime(Table.Rows[0], "AwakeTime") - CurrentUser.Cdmp.ServerTime;
+                TimeSpan NextTime = MiveRelExtend.GetDateTime(Table.Select("", "AwakeTime")[0], "AwakeTime") - CurrentUser.Cdmp.ServerTime;
                 if (NextTime.TotalSeconds <= 0)
                 {
                     Span = new TimeSpan(0, 0, 1);

@@ -267,6 +267,7 @@ namespace MiveRel.Client
         {
             About frm = new About();
             frm.ShowDialog();
+            frm.Dispose();
         }
 
         /// <summary>
@@ -296,7 +297,7 @@ namespace MiveRel.Client
             lblExit.Text = LangMain.AboutCloseWindow;
             lblSendMail.Text = LangMain.AboutSendMail;
 
-            this.Text = LangMain.AboutAbout;
+            this.Text = LangMain.AboutAbout + ProductHelper.Application;
 
         }
     }

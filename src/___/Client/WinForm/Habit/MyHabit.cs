@@ -623,6 +623,7 @@ namespace MiveRel.Client
         {
             MyHabit Me = new MyHabit();
             Me.ShowDialog();
+            Me.Dispose();
         }
 
         protected override void Dispose(bool disposing)
