@@ -62,7 +62,7 @@ INSERT INTO GlobalParameter(KeyStr, KeyValue, Param1, Param2) VALUES
  ('ComplexPassword', 'False', '密码至少8位,且须同时包含字母和数字', '^(?=.*[A-Za-z])(?=.*\d).{8,}$'),
  ('ForceChangePwd',  'False', '123456', '');
 
-INSERT INTO _Awake(UserId, Subject, AwakeTime) VALUES
+INSERT INTO Sys_Awake(UserId, Subject, AwakeTime) VALUES
  ('system', '项目周报', datetime('now', 'localtime', '+1 hour')),
  ('system', '月度结账', datetime('now', 'localtime', '+1 day'));
 
