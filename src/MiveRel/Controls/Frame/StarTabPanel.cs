@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Windows.Forms;
 using MiveRel.Window;
 
@@ -22,8 +21,6 @@ namespace MiveRel.Controls
     public class StarTabPanel : StarBorderPanel
     {
         Control selectedItem;
-        /// <summary>按加入先后排列的页面(BringToFront 不改变它)</summary>
-        readonly List<Control> items = new List<Control>();
 
         /// <summary>
         /// 追加页面（充满、先隐藏，由 SelectedItem 显示）
@@ -47,11 +44,8 @@ namespace MiveRel.Controls
                 {
                     if (page != value) page.Visible = false;
                 }
-                if (value != null)
-                {
-                    value.Visible = true;
-                    value.BringToFront();
-                }
+                // 只显示选中的一页, 不改变 Controls 的次序(SelectedIndex 按加入先后)
+                if (value != null) value.Visible = true;
                 ResumeLayout();
             }
         }
@@ -59,19 +53,7 @@ namespace MiveRel.Controls
         /// <summary>按序号显示页面</summary>
         public int SelectedIndex
         {
-            set { SelectedItem = items[value]; }
-        }
-
-        protected override void OnControlAdded(ControlEventArgs e)
-        {
-            base.OnControlAdded(e);
-            items.Add(e.Control);
-        }
-
-        protected override void OnControlRemoved(ControlEventArgs e)
-        {
-            base.OnControlRemoved(e);
-            items.Remove(e.Control);
+            set { SelectedItem = Controls[value]; }
         }
 
         /// <summary>
