@@ -1128,8 +1128,7 @@ namespace MiveRel.Client
                 UIReportViewHelper.ShowPreview(ReportID)));
 
             DataSet dsResult = CurrentUser.Cdmp.GetLocalCache<DataSet>("_GetMainUserInfo", CurrentUser.Language, CurrentUser.CorpId, CurrentUser.JobId, CurrentUser.EmployeeId, ClientUI.Current == null ? null : ClientUI.Current.Key);
-            InitializeFormDelegate ds = InitializeForm;
-            ds(dsResult);
+            InitializeForm(dsResult);
         }
 
         delegate void InitializeFormDelegate(DataSet ds);
@@ -1477,7 +1476,7 @@ namespace MiveRel.Client
         private void CreateSubMenu(SettingInfo Setting, StarMenuItem Parent)
         {
             string strLastGroupName = null;
-            string strAutoLoadName;
+            string strGroupName;
             bool bBeginGroup;
             StarMenuItem mnu;
 
@@ -1492,13 +1491,13 @@ namespace MiveRel.Client
                 {
                     SettingFirst = setting;
                 }
-                strAutoLoadName = setting.MenuGroup;
-                bBeginGroup = strLastGroupName != strAutoLoadName;
+                strGroupName = setting.MenuGroup;
+                bBeginGroup = strLastGroupName != strGroupName;
                 mnu = CreateMenuItem(setting, true, bBeginGroup);
 
                 if (bBeginGroup)
                 {
-                    strLastGroupName = strAutoLoadName;
+                    strLastGroupName = strGroupName;
                 }
                 CreateSubMenu(setting, mnu);
                 Parent.Items.Add(mnu);
@@ -1860,7 +1859,7 @@ namespace MiveRel.Client
                         }
 
                         item.HelpUrl = Setting.HelpUrl;
-                        page.PageHeader = item as Control;
+                        page.PageHeader = item;
                         tabHead.SelectedItem = item;
                         tabPanel.SelectedItem = ctrlPage;
                         ctrlPage.Focus();
@@ -1892,7 +1891,7 @@ namespace MiveRel.Client
         private void OpenPrograms(string strSettingKey)
         {
             MiveRel.Sys.CustomMenu.MenuCfg MenuCfg = MiveRel.Core.Helper.DataTableHelper
-                .DeserializeDataTable<MiveRel.Sys.CustomMenu.MenuCfg>(Application.StartupPath + @"\User\MenuCfg.quavevo") as MiveRel.Sys.CustomMenu.MenuCfg;
+                .DeserializeDataTable<MiveRel.Sys.CustomMenu.MenuCfg>(Application.StartupPath + @"\User\MenuCfg.quavevo");
 
             if (MenuCfg != null && MenuCfg.ListMenu.Count > 0)
             {
@@ -2046,7 +2045,7 @@ namespace MiveRel.Client
                     }
                     finally
                     {
-                        if (g != null) ((IDisposable)g).Dispose();
+                        if (g != null) g.Dispose();
                     }
 
                     Mask.Image = image;
@@ -2409,7 +2408,7 @@ namespace MiveRel.Client
                 string[] strHelpArray = strHelpUrl.Split(',');
                 if (strHelpArray.Length < 2) return;
                 Help.ShowHelp(null, AppDomain.CurrentDomain.BaseDirectory + "\\Help\\" + strHelpArray[0] +
-                     ".chm", HelpNavigator.Topic, strHelpArray[1].ToString());
+                     ".chm", HelpNavigator.Topic, strHelpArray[1]);
             }
         }
     }
