@@ -433,7 +433,7 @@ namespace MiveRel.Client
                     if (control.Parent != null)
                     {
                         StarRadioButton rdb = control as StarRadioButton;
-                        string selectedValue = Current.GetValue((rdb.Parent as Control).Tag as string);
+                        string selectedValue = Current.GetValue(rdb.Parent.Tag as string);
                         if (rdb.Tag as string == selectedValue)
                         {
                             rdb.Checked = true;
