@@ -98,8 +98,7 @@ namespace MiveRel.Client
 
         private bool CheckPwdStr(string pwdStr,string pattern)
         {
-            string complexRegularExp = pattern;
-            return Regex.IsMatch(pwdStr, complexRegularExp);
+            return Regex.IsMatch(pwdStr, pattern);
         }
 
         /// <summary>
