@@ -62,7 +62,7 @@ namespace MiveRel.Client
             this.StartPosition = FormStartPosition.CenterScreen;
             this.FormClosing += new FormClosingEventHandler(FrmLock_FormClosing);
             this.FormClosed += new FormClosedEventHandler(FrmLock_FormClosed);
-            txtPwd.KeyPress += new KeyPressEventHandler(txtUser_KeyPress);
+            txtPwd.KeyPress += new KeyPressEventHandler(txtPwd_KeyPress);
             this.txtUser.Enabled = false;
             this.txtUser.ReadOnly = true;
             this.Focus();
@@ -224,7 +224,7 @@ namespace MiveRel.Client
             e.Graphics.DrawImage(this.BackgroundImage, new Point(0, 0));
         }
 
-        private void txtUser_KeyPress(object sender, KeyPressEventArgs e)
+        private void txtPwd_KeyPress(object sender, KeyPressEventArgs e)
         {
             if (e.KeyChar == '\r')
             {
