@@ -43,9 +43,9 @@ namespace MiveRel
             }
             if (File.Exists(strExeFile))
             {
-                StringBuilder strXml = new StringBuilder();
-                strXml.Append("_Msg_ " + strMsg);
-                Process.Start(strExeFile, strXml.ToString());
+                StringBuilder strArgs = new StringBuilder();
+                strArgs.Append("_Msg_ " + strMsg);
+                Process.Start(strExeFile, strArgs.ToString());
             }
         }
         /// <summary>
