@@ -30,7 +30,7 @@ namespace MiveRel.Client.Controls
                 new Rectangle(0, 0, this.Width, this.Height),
                 0,
                 60 - this.Height-2,
-                (int)bmp.Width,
+                bmp.Width,
                 this.Height);
                 bmp.Dispose();
             }
