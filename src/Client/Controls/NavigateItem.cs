@@ -114,8 +114,8 @@ namespace MiveRel.Client.Controls
                 e.Graphics.FillRectangle(new SolidBrush(Color.White), this.ClientRectangle);
                 int i = 0;
 
-                int nHeight = 18;
-                int nYPadding = 10;
+                int nIconWidth = 18;
+                int nXPadding = 10;
 
                 foreach (SettingInfo set in setCurrent.DetailList ?? new List<SettingInfo>())
                 {
@@ -139,7 +139,7 @@ namespace MiveRel.Client.Controls
                         }
                         Image img = ResourceHelper.GetIcon(strImgKey);
                         if (null != img)
-                            e.Graphics.DrawImage(img, new Point(recItem.Left + nYPadding, recItem.Top + 2));
+                            e.Graphics.DrawImage(img, new Point(recItem.Left + nXPadding, recItem.Top + 2));
                         var formatString = new StringFormat();
                         formatString.FormatFlags = StringFormatFlags.LineLimit;
                         formatString.Alignment = StringAlignment.Near;
@@ -148,7 +148,7 @@ namespace MiveRel.Client.Controls
 
                         int nLineHeight = (recItem.Height - (int)size.Height) / 2;
 
-                        e.Graphics.DrawString(set.ShowText, this.Font, new SolidBrush(color), new RectangleF(recItem.Left + nHeight + nYPadding, recItem.Top + nLineHeight, this.Width - nHeight - nYPadding - recItem.Left, recItem.Height), formatString);
+                        e.Graphics.DrawString(set.ShowText, this.Font, new SolidBrush(color), new RectangleF(recItem.Left + nIconWidth + nXPadding, recItem.Top + nLineHeight, this.Width - nIconWidth - nXPadding - recItem.Left, recItem.Height), formatString);
                         i++;
                     }
                 }

@@ -145,8 +145,7 @@ namespace MiveRel.Client.Controls
         void navBar_CollapseChanged(object sender, EventArgs e)
         {
             StarNavBar nav = (StarNavBar)sender;
-            int nIndex = nav.nIndex;
-            nCurrentIndex = nIndex;
+            nCurrentIndex = nav.nIndex;
             ResizeWindow();
             nav.SetFocus();
         }
@@ -196,8 +195,8 @@ namespace MiveRel.Client.Controls
             nCurrentHeight = this.pnlBody.Height - 6;
             this.pnlBody.Height = this.Height;
             int nColLapHeight = 32;
-            int nTimes = 0;
-            int nValue = ((dicBarList.Count() - 1) * nColLapHeight) + 0;
+            int nTop = 0;
+            int nOtherBarsHeight = ((dicBarList.Count() - 1) * nColLapHeight) + 0;
             foreach (Control ctl in this.pnlBody.Controls)
             {
                 StarNavBar nav = ctl as StarNavBar;
@@ -211,10 +210,10 @@ namespace MiveRel.Client.Controls
                         nav.Padding = new Padding(0, 1, 0, 0);
                     }
 
-                    nav.Location = new Point(0,nTimes);
-                    nav.Height = (nCurrentHeight - nValue);
+                    nav.Location = new Point(0,nTop);
+                    nav.Height = (nCurrentHeight - nOtherBarsHeight);
                     nav.DefaultHeight = nav.Height;
-                    nTimes += (nCurrentHeight - nValue) + 2;
+                    nTop += (nCurrentHeight - nOtherBarsHeight) + 2;
                     nav.Collapse = false;
                     nav.SetFocus();
                 }
@@ -224,11 +223,11 @@ namespace MiveRel.Client.Controls
                         nav.Padding = new Padding(0);
                     else
                         nav.Padding = new Padding(0, 1, 0, 0);
-                    nav.Top = nTimes;
+                    nav.Top = nTop;
                     nav.Height = nColLapHeight;
                     nav.Collapse = true;
                     nav.DefaultHeight = nav.Height;
-                    nTimes += nColLapHeight;
+                    nTop += nColLapHeight;
                 }
                 nIndex++;
             }

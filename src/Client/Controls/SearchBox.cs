@@ -228,11 +228,11 @@ namespace MiveRel.Client.Controls
 
         void listBox_MouseMove(object sender, MouseEventArgs e)
         {
-            var strKey = listBox.IndexFromPoint(e.Location);
-            if (strKey < 0)
+            var nIndex = listBox.IndexFromPoint(e.Location);
+            if (nIndex < 0)
                 return;
 
-            listBox.SelectedIndex = strKey;
+            listBox.SelectedIndex = nIndex;
         }
 
         void listBox_MouseHover(object sender, EventArgs e)

@@ -9,7 +9,7 @@ namespace MiveRel.Client.Controls
 {
     public class StarNavBar : GroupBase
     {
-        int kt;
+        int index;
 
         public Action<SettingInfo> ItemClick
         {
@@ -33,11 +33,11 @@ namespace MiveRel.Client.Controls
         {
             get
             {
-                return kt;
+                return index;
             }
             set
             {
-                kt = value;
+                index = value;
             }
         }
 
