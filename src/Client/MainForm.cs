@@ -297,7 +297,7 @@ namespace MiveRel.Client
         Command cmdHomePage3 = null;
         Command cmdHomePage4 = null;
         Command cmdHomePage5 = null;
-        Command cmdHelp = null;
+        Command cmdOnline = null;
         Command cmdSystem = null;
         Command cmdMsg = null;
         #endregion
@@ -506,7 +506,7 @@ namespace MiveRel.Client
                     {
                         string str = Message.Content.Length <= 3 ? string.Format("{0}人", Message.Content) : string.Format("{0}人", Message.Content);
 
-                        cmdHelp.Text = str;
+                        cmdOnline.Text = str;
                     }
                     else if (Message.SubMsgType == SubMessageType.DisplayPage)
                     {
@@ -756,12 +756,12 @@ namespace MiveRel.Client
             cmdMsg.Tag = "0";
             cmdMsg.Click = (o, e) => FrmMsgList.ShowMsgForm(cmdMsg.Tag.ToString() == "1");
 
-            cmdHelp = CreateCommandLink(Commands, "在线", "HR.Item.gif", DockStyle.Right);
-            cmdHelp.ForeColor = Color.Black;
-            cmdHelp.Border = FrameBorder.None;
-            cmdHelp.ToolTip = "在线人数";
-            cmdHelp.AutoSizeAdjust = -7;
-            cmdHelp.Click = (o, e) => MiveRel.Sys.OnlineUser.Exec();
+            cmdOnline = CreateCommandLink(Commands, "在线", "HR.Item.gif", DockStyle.Right);
+            cmdOnline.ForeColor = Color.Black;
+            cmdOnline.Border = FrameBorder.None;
+            cmdOnline.ToolTip = "在线人数";
+            cmdOnline.AutoSizeAdjust = -7;
+            cmdOnline.Click = (o, e) => MiveRel.Sys.OnlineUser.Exec();
 
             Commands.CreateControl<StarCommandLink>(tbTool);
         }
@@ -1131,7 +1131,6 @@ namespace MiveRel.Client
             InitializeForm(dsResult);
         }
 
-        delegate void InitializeFormDelegate(DataSet ds);
         private void InitializeForm(DataSet Data)
         {
             CdmpSubSystem cdmpClient = CurrentUser.Cdmp;
@@ -1164,7 +1163,7 @@ namespace MiveRel.Client
                     }
                 }
 
-                cmdHelp.Visible = CurrentUser.IsShowOnlineUsers;
+                cmdOnline.Visible = CurrentUser.IsShowOnlineUsers;
 
                 //====================== insert user info
                 if (cmdArea != null)

@@ -187,7 +187,7 @@ namespace MiveRel.Client.Tests
             Assert.That(typeof(StarCommandLink).GetField("image", Private).GetValue(position), Is.Not.Null, "多个岗位时有下拉图标");
             Assert.That(new[] { 1, 2, 3, 4, 5 }.Select(i => ControlOf("cmdHomePage" + i)).Where(c => c.Visible).Select(c => c.Text),
                 Is.EqualTo(new[] { "公司主页", "在线服务", "帮助中心", "项目登记" }));
-            Assert.That(ControlOf("cmdHelp").Visible, Is.True, "IsShowOnlineUsers");
+            Assert.That(ControlOf("cmdOnline").Visible, Is.True, "IsShowOnlineUsers");
             Assert.That(ControlOf("cmdHisotryView").Visible, Is.False, "IsEnabledHistory 为假");
             Assert.That(Ui.Find<Control>(Main, "sbStatus").Controls.Cast<Control>().Select(c => c.Text),
                 Has.Member(ProductHelper.Devloper).And.Member(LangMain.AboutUs).And.Member(LangMain.ContactUs));
@@ -725,7 +725,7 @@ namespace MiveRel.Client.Tests
                 users = Ui.All<DataGridView>(f).Single().Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value.ToString()).ToArray();
                 f.Close();
             });
-            Ui.Click(ControlOf("cmdHelp"));
+            Ui.Click(ControlOf("cmdOnline"));
             Assert.That(users, Has.Member("zhangsan"));
             Assert.That(title, Is.EqualTo(string.Format("在线用户({0}人)", users.Length)));
         }

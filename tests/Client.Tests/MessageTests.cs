@@ -70,7 +70,7 @@ namespace MiveRel.Client.Tests
             User.UserId = data.UserId;
             Main = (MainForm)MainForm.Exec(data);
             Main.Show();
-            Assert.That(Ui.WaitFor(() => Field<Command>("cmdHelp").Text.EndsWith("人")), Is.True, "在线人数");
+            Assert.That(Ui.WaitFor(() => Field<Command>("cmdOnline").Text.EndsWith("人")), Is.True, "在线人数");
             // 等授权窗体来过并关闭, 免得它在测试中途弹出
             Assert.That(Ui.WaitFor(() => LicenceSeen && !Application.OpenForms.Cast<Form>().Any(f => f.Visible && f != Main), 30000), Is.True, "授权窗体");
         }
@@ -354,7 +354,7 @@ namespace MiveRel.Client.Tests
         {
             MessagePanel panel = Field<MessagePanel>("Message");
             panel.Close();
-            Assert.That(Field<Command>("cmdHelp").Text, Is.EqualTo(User.Cdmp.Invoke("GetOnlineUsers").PopupDataTable().Rows.Count + "人"));
+            Assert.That(Field<Command>("cmdOnline").Text, Is.EqualTo(User.Cdmp.Invoke("GetOnlineUsers").PopupDataTable().Rows.Count + "人"));
 
             Send("Alarm", "预警", "<p>项目登记有 <b>3</b> 条待审</p>", "Project");
             Assert.That(Ui.WaitFor(() => panel.MessageList.Count == 1), Is.True);
