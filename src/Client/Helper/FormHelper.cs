@@ -32,7 +32,7 @@ namespace MiveRel.Client
 		public static void MoveWindow( Form frm )
 		{
 			ReleaseCapture();
-			SendMessage( frm.Handle, WM_SYSCOMMAND, 61458, 0 );
+			SendMessage( frm.Handle, WM_SYSCOMMAND, SC_MOVE + HTCAPTION, 0 );
 		}
 
 		/// <summary>
