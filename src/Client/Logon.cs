@@ -143,7 +143,7 @@ namespace MiveRel.Client
 				var protocol = SaveState.Read("Protocol");
 				var address = SaveState.Read("Address");
 				ServiceSite ss = new ServiceSite(protocol, address);
-				((SubSystem)CurrentUser.Cdmp).Connect(ss, CreateNew);
+				CurrentUser.Cdmp.Connect(ss, CreateNew);
 				if (CreateNew)
 				{
 					//老的SSO登录方式 不涉及账号输入

@@ -29,7 +29,7 @@ namespace MiveRel.Client
                     continue;
 
                 if (protocol.Equals(control.Tag))
-                    (control as StarRadioButton).Checked = true;
+                    radio.Checked = true;
                 radio.CheckedChanged += (o, e) => Successed = false;
             }
             //控件事件
