@@ -172,8 +172,8 @@ namespace MiveRel.Client
 								ShowInfo("正在校验用户信息");
 								txtUser.Text = userid;
 								CdmpSubSystem cdmp = new CdmpSubSystem(this.CurrentUser);
-								string pp = cdmp.GetUserPwd(userid);
-								if (string.IsNullOrEmpty(pp))
+								string pwd = cdmp.GetUserPwd(userid);
+								if (string.IsNullOrEmpty(pwd))
 								{
 									ShowInfo("帐号错误");
 									EnableControl(true);
@@ -184,7 +184,7 @@ namespace MiveRel.Client
 									DisableControl();
 									LogonData.UserId = userid;
 									LogonData.Md5Encrypt = true;
-									LogonData.Password = pp;
+									LogonData.Password = pwd;
 									LogonData.IsAutoLogin = false;
 									base.Invoke(new Action(() => { OpenMain(LogonData, null); }));
 								}
@@ -673,25 +673,25 @@ namespace MiveRel.Client
 			try
 			{
 				string StartHome = Application.StartupPath; ;
-				string afn = StartHome + "\\" + FileName;
-				if (File.Exists(afn))
+				string filePath = StartHome + "\\" + FileName;
+				if (File.Exists(filePath))
 				{
 					string bat = String.Format("{0}\\Install_{1}.bat", StartHome, FileName);
 					if (File.Exists(bat))
 					{
 						File.Delete(bat);
 					}
-					string aac = String.Format("regsvr32 /s \"{0}\\{1}\"", StartHome, FileName);
-					Byte[] vbt = Encoding.UTF8.GetBytes(aac);
-					MiveRelExtend.WriteToFile(vbt, bat);
-					using (System.Diagnostics.Process killer = new System.Diagnostics.Process())
+					string command = String.Format("regsvr32 /s \"{0}\\{1}\"", StartHome, FileName);
+					Byte[] bytes = Encoding.UTF8.GetBytes(command);
+					MiveRelExtend.WriteToFile(bytes, bat);
+					using (System.Diagnostics.Process process = new System.Diagnostics.Process())
 					{
-						killer.StartInfo.UseShellExecute = false;
-						killer.StartInfo.FileName = bat;
-						killer.StartInfo.CreateNoWindow = true;
-						killer.Start();
-						killer.WaitForExit();
-						killer.Dispose();
+						process.StartInfo.UseShellExecute = false;
+						process.StartInfo.FileName = bat;
+						process.StartInfo.CreateNoWindow = true;
+						process.Start();
+						process.WaitForExit();
+						process.Dispose();
 					}
 				}
 			}

@@ -86,13 +86,13 @@ namespace MiveRel.Client
 
 			try
 			{
-				foreach ( ManagementObject disk in searcher.Get() )
+				foreach ( ManagementObject process in searcher.Get() )
 				{
 					ManagementBaseObject inPar = null;
 					ManagementBaseObject outPar = null;
 
-					inPar = disk.GetMethodParameters( "GetOwner" );
-					outPar = disk.InvokeMethod( "GetOwner", inPar, null );
+					inPar = process.GetMethodParameters( "GetOwner" );
+					outPar = process.InvokeMethod( "GetOwner", inPar, null );
 
 					str = outPar["User"].ToString();
 					break;
