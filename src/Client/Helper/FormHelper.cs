@@ -32,7 +32,7 @@ namespace MiveRel.Client
 		public static void MoveWindow( Form frm )
 		{
 			ReleaseCapture();
-			SendMessage( frm.Handle, WM_SYSCOMMAND, 61458, 0 );
+			SendMessage( frm.Handle, WM_SYSCOMMAND, SC_MOVE + HTCAPTION, 0 );
 		}
 
 		/// <summary>
@@ -86,13 +86,13 @@ namespace MiveRel.Client
 
 			try
 			{
-				foreach ( ManagementObject disk in searcher.Get() )
+				foreach ( ManagementObject process in searcher.Get() )
 				{
 					ManagementBaseObject inPar = null;
 					ManagementBaseObject outPar = null;
 
-					inPar = disk.GetMethodParameters( "GetOwner" );
-					outPar = disk.InvokeMethod( "GetOwner", inPar, null );
+					inPar = process.GetMethodParameters( "GetOwner" );
+					outPar = process.InvokeMethod( "GetOwner", inPar, null );
 
 					str = outPar["User"].ToString();
 					break;
