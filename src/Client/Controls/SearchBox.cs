@@ -36,7 +36,7 @@ namespace MiveRel.Client.Controls
 
             popContainer.MouseDown += new MouseEventHandler(popContainer_MouseDown);
             popContainer.KeyPress += new KeyPressEventHandler(popContainer_KeyPress);
-            popContainer.KeyUp += new KeyEventHandler(popContainer_KeyDown);
+            popContainer.KeyUp += new KeyEventHandler(popContainer_KeyUp);
             popContainer.MouseLeave += new EventHandler(popContainer_MouseLeave);
             popContainer.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(popContainer_ButtonClick);
 
@@ -73,7 +73,7 @@ namespace MiveRel.Client.Controls
 
         List<SettingInfo> listResult = new List<SettingInfo>();
 
-        void popContainer_KeyDown(object sender, KeyEventArgs e)
+        void popContainer_KeyUp(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Down)
             {
