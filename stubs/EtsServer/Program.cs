@@ -136,8 +136,8 @@ namespace EtsServer
             Db = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = db }.ToString());
             Db.Open();
             // SQL Server 的 object_id('表名'): 表或视图在 sqlite_master 中的 rowid, 不存在为 NULL
-            Db.CreateFunction("object_id", (string name) => (long?)(Scalar(
-                "select rowid from sqlite_master where type in ('table','view') and name = $0 collate nocase", name) as long?));
+            Db.CreateFunction("object_id", (string name) => Scalar(
+                "select rowid from sqlite_master where type in ('table','view') and name = $0 collate nocase", name) as long?);
             if (create)
             {
                 Exec(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "schema.sql"))
