@@ -250,8 +250,8 @@ namespace MiveRel.Client.Tests
             Assert.That(UserHelper.Current.IsPassCheck, Is.False);
             Assert.That(closedLicence, Is.True);
             Assert.That(texts, Is.EqualTo(new[] { "获取授权信息失败", "当前授权没有验证成功，确认要退出ETS?" }), "没有更新提示");
-            byte[] log2 = File.Exists(log) ? File.ReadAllBytes(log) : new byte[0];
-            Assert.That(System.Text.Encoding.UTF8.GetString(log2, logged, log2.Length - logged), Does.Not.Contain("MainForm"), "主界面读授权状态不出错");
+            byte[] logBytes = File.Exists(log) ? File.ReadAllBytes(log) : new byte[0];
+            Assert.That(System.Text.Encoding.UTF8.GetString(logBytes, logged, logBytes.Length - logged), Does.Not.Contain("MainForm"), "主界面读授权状态不出错");
             Assert.That(main.IsDisposed || !main.Visible, Is.True, "程序已退出");
         }
 
