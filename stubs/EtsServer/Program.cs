@@ -39,6 +39,7 @@
  *   needCheck "0" (SaveState.NeedCheck false: the sentinel no-check logon) skips the password check.
  *   Errors (Kind Key): `UserNotExist` (param: userId), `PasswordError`, `UserDisabled`.
  *   IsPassCheck is always False (the licence is refused).
+ *   A login that passes drops the session its `X-Ets-Session` names: a login over a session replaces it.
  * - `Logout` (userId or empty = the session's user) -> nothing.
  * - `GetUserPwd` (userId) -> `_Value0` stored MD5 password, "" when unknown.
  * - `_GetMainUserInfo` (language, corpId, jobId, employeeId, uiKey) -> tables
@@ -215,7 +216,7 @@ namespace EtsServer
                     Value(ds, "ok");
                     break;
                 case "Login":
-                    Login(ds, A(0), A(1), A(5) != "0");
+                    Login(ds, s, A(0), A(1), A(5) != "0");
                     break;
                 case "Logout":
                     foreach (var x in Sessions.Values.Where(x => A(0) == "" ? x == s : x.UserId.Equals(A(0), StringComparison.OrdinalIgnoreCase)).ToList())
@@ -319,9 +320,9 @@ namespace EtsServer
         }
 
         /// <summary>
-        /// 登录: 核对帐号与 MD5 密码或域登录的明文密码 (needCheck 为假时不核对), 建立会话
+        /// 登录: 核对帐号与 MD5 密码或域登录的明文密码 (needCheck 为假时不核对), 建立会话; 通过时取代请求所带的会话 last
         /// </summary>
-        static void Login(DataSet ds, string userId, string password, bool needCheck)
+        static void Login(DataSet ds, Session last, string userId, string password, bool needCheck)
         {
             DataTable acc = Query("Account", "select UserId, UserName, Password, IsDisabled, JobId, AreaId from Sys_Account where UserId = $0", null, userId);
             if (acc.Rows.Count == 0) throw new EtsError("Key", "UserNotExist", "帐号不存在", userId);
@@ -330,6 +331,7 @@ namespace EtsServer
                 && !string.Equals((string)r["Password"], Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(password))), StringComparison.OrdinalIgnoreCase))
                 throw new EtsError("Key", "PasswordError", "密码错误");
             if ((bool)r["IsDisabled"]) throw new EtsError("Key", "UserDisabled", "帐号已停用");
+            if (last != null) Sessions.Remove(last.Id);
             var s = new Session
             {
                 Id = Guid.NewGuid().ToString("N"),

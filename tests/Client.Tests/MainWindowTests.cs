@@ -531,6 +531,8 @@ namespace MiveRel.Client.Tests
             reload.PerformClick();
             Assert.That(Tabs.Length, Is.EqualTo(2));
 
+            Func<int> online = () => UserHelper.Current.Cdmp.Invoke("GetOnlineUsers").PopupDataTable().Select("UserId = 'zhangsan'").Length;
+            int before = online();
             List<string> asked = Answer(DialogResult.Yes);
             reload.PerformClick();
             Licences++;
@@ -539,6 +541,8 @@ namespace MiveRel.Client.Tests
             Assert.That(home.IsDisposed, Is.True);
             Assert.That(Field<Control>("MyHome").Parent, Is.Not.Null);
             Assert.That(Ui.Find<StarMenu>(Main, "mnuMain").Items.Count(), Is.EqualTo(2));
+            // 同一帐号再次登录取代原会话: 在线用户中不多列一次 (别的测试留下的会话不算)
+            Assert.That(online(), Is.EqualTo(before));
         }
 
         [Test]
